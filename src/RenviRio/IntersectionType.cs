@@ -1,0 +1,15 @@
+using Calriren;
+
+namespace RenviRio
+{
+    /// <summary>
+    /// Outcome codes for a ray test; the numeric values are fixed explicitly.
+    /// </summary>
+    public enum IntersectionType
+    {
+        IT_HIT      = 0,
+        IT_MISS     = 1,
+        IT_INPRIM   = 2,
+        IT_ERR      = 3
+    }
+}
