@@ -383,13 +383,13 @@ namespace DalneTia
             distance = t;
 
             // A ray running along the normal meets the back side and reports IT_INPRIM; otherwise
-            // it reports IT_HIT.
+            // it reports IT_OUT.
             float dp = ray.Direction.dotProduct(fFaceNormal);
 
             if (dp > 0)
                 return IntersectionType.IT_INPRIM;
             else
-                return IntersectionType.IT_HIT;
+                return IntersectionType.IT_OUT;
 
         }
 

@@ -25,6 +25,7 @@ namespace DalneTia
     {
         POINT = 0,
         CUBE = 1,
-        SPHERE = 2
+        SPHERE = 2,
+        AREA = 3
     }
 }

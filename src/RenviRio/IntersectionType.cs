@@ -7,7 +7,7 @@ namespace RenviRio
     /// </summary>
     public enum IntersectionType
     {
-        IT_HIT      = 0,
+        IT_OUT      = 0,
         IT_MISS     = 1,
         IT_INPRIM   = 2,
         IT_ERR      = 3

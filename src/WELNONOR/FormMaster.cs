@@ -157,6 +157,15 @@ namespace WELNONOR
 			Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.Normal;
 		}
 
+		/// <summary>
+		/// Windows posts Shown, so it runs once Application.Run pumps, after Program's initGL; Mono
+		/// raises it inside Show(), before initGL, so it is posted here the same way.
+		/// </summary>
+		protected override void OnShown(EventArgs e)
+		{
+			BeginInvoke(new MethodInvoker(delegate { base.OnShown(e); }));
+		}
+
 		private void FormMaster_Shown(object sender, System.EventArgs e)
 		{
 			// The child windows are created in Shown rather than in the constructor, so their
@@ -193,7 +202,7 @@ namespace WELNONOR
 			
 			// Runs after the settings window exists, because loadScene calls
 			// formSettings.setSceneInfo and would fail if formSettings were still null.
-			scanAseDir(Application.StartupPath+"\\data\\");
+			scanAseDir(Application.StartupPath+"/data/");
 			toolStripStatusLabel1.Text = Config.appCaption + " V1.1 (build " + Config.appVersion + ")";
 			toolStripStatusLabel2.Text = "";
 		}
@@ -281,7 +290,7 @@ namespace WELNONOR
 			// The menu text is the bare file name, so a scene found in a subfolder of the data
 			// folder does not exist at this root path and the click does nothing.
 			string file = ((ToolStripMenuItem)sender).Text;
-			string path = Application.StartupPath+"\\data\\"+file;
+			string path = Application.StartupPath+"/data/"+file;
 			if (File.Exists(path))
 			{
 				loadScene(path);

@@ -8,9 +8,6 @@ using Zenrelia;
 using Tao.OpenGl;
 using RenviRio;
 using DalneTia;
-using IgeoMod2_LWL;
-using SaGeMcd_LWL;
-using SaGe_LWL;
 
 namespace WELNONOR
 {
@@ -142,7 +139,7 @@ namespace WELNONOR
 
 //************************** particle's texture init
 
-			fTexturePath = System.Windows.Forms.Application.StartupPath+"\\textures\\";
+			fTexturePath = System.Windows.Forms.Application.StartupPath+"/textures/";
 
 			fParticleTexture = new PtTexture2d();
 			if(fParticleTexture.loadFromFile(fTexturePath+"particle.bmp",

@@ -113,7 +113,7 @@ namespace WELNONOR
 			font = new Pt3dFont();
 			// Font textures are loaded from the textures folder next to the executable; if they
 			// fail to load, init stops here and nothing below is set up.
-			if (font.init(Application.StartupPath + "\\textures\\") == false)
+			if (font.init(Application.StartupPath + "/textures/") == false)
 				return false;
 
 			// init your stuff here
