@@ -1185,10 +1185,7 @@ namespace WELNONOR
 						}
 						else
 						{
-							// In this branch n1 and n2 have already been swapped, which is why the
-							// index ratio here is reversed compared with the same formula a few
-							// lines above.
-							emergenceAngle = (float)Math.Asin((double)(n2*(float)Math.Sin((double)angleAlpha)/n1));
+							emergenceAngle = (float)Math.Asin((double)(n1*(float)Math.Sin((double)angleAlpha)/n2));
 							refractionAngle = -(float)Math.Abs(angleAlpha - emergenceAngle);
 						}	
 					}

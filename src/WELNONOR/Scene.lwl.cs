@@ -23,10 +23,6 @@ namespace WELNONOR
 
         public static bool loadScene(String filename)
         {
-            // Kept false until the model, receiver and pattern table are built, so a failed load
-            // leaves the scene marked unloaded.
-            IsLoaded = false;
-
             MatList = new ArrayList();
 
             PtAseLoader3_LWL loader = new PtAseLoader3_LWL();
@@ -38,6 +34,9 @@ namespace WELNONOR
                 clear();
                 return false;
             }
+            // Kept false until the model, receiver and pattern table are built; a file that does
+            // not load leaves the last scene in place.
+            IsLoaded = false;
             Calriren.PtProfiler.start("Scene [getMaterials]");
             // Replaces the list made above, so the materials come only from this loader.
             MatList = new ArrayList();
@@ -55,6 +54,7 @@ namespace WELNONOR
             Calriren.PtProfiler.stop("Scene [buildModelDL]");
 
             buildReceiver();
+            WELNONOR.ParticleEngine.reset();
 
             IsLoaded = true;
             WELNONOR.ParticleEngine.buildPatternLUT(WELNONOR.Config.halfSample);
