@@ -149,21 +149,7 @@ namespace WELNONOR
 //************************** emitter init
 
 			fEmitter = new Emitter();
-			fEmitter.Position.init(Config.emitterPosX,Config.emitterPosY,Config.emitterPosZ);
-			fEmitter.ParticleSpeed = Config.emitterParticleSpeed;
-			fEmitter.EmittsPerSecond = Config.emitterEmittsPerSecond;
-			fEmitter.ParticlesEmitTime = Config.emitterParticlesEmitTime;
-			fEmitter.ParticlesEmitDelay = Config.emitterParticlesEmitDelay;
-			fEmitter.ParticleLifeTime = Config.emitterParticleLifeTime;
-			fEmitter.EmissionPlaneHalfSizeX = Config.emitterEmissionPlaneHalfSizeX;
-			fEmitter.EmissionPlaneHalfSizeY = Config.emitterEmissionPlaneHalfSizeY;
-			fEmitter.Spread = Config.emitterSpread;
-			fEmitter.Pitch = Config.emitterPitch;
-			fEmitter.Yaw = Config.emitterYaw;
-			fEmitter.ParticleSize = Config.emitterParticleSize;
-			fEmitter.MaxParticles = Config.emitterMaxParticles;
-			fEmitter.SamplesX = Config.emitterSamplesX;
-			fEmitter.SamplesY = Config.emitterSamplesY;
+			configureEmitter(fEmitter);
 
 			fAutoRepeatEmitt = Config.emitterAutoEmitt;
 
@@ -176,6 +162,42 @@ namespace WELNONOR
 
 //************************* build emitter pattern
 
+			buildEmitterPattern();
+
+//******************** build emitter pattern LUT
+
+			ParticleEngine.buildPatternLUT(Config.halfSample);
+
+			return true;
+		}
+
+		/// <summary>
+		/// Takes the emitter's values from Config, for initialize and the settings window.
+		/// </summary>
+		public static void configureEmitter(Emitter emitter)
+		{
+			emitter.Position.init(Config.emitterPosX,Config.emitterPosY,Config.emitterPosZ);
+			emitter.ParticleSpeed = Config.emitterParticleSpeed;
+			emitter.EmittsPerSecond = Config.emitterEmittsPerSecond;
+			emitter.ParticlesEmitTime = Config.emitterParticlesEmitTime;
+			emitter.ParticlesEmitDelay = Config.emitterParticlesEmitDelay;
+			emitter.ParticleLifeTime = Config.emitterParticleLifeTime;
+			emitter.EmissionPlaneHalfSizeX = Config.emitterEmissionPlaneHalfSizeX;
+			emitter.EmissionPlaneHalfSizeY = Config.emitterEmissionPlaneHalfSizeY;
+			emitter.Spread = Config.emitterSpread;
+			emitter.Pitch = Config.emitterPitch;
+			emitter.Yaw = Config.emitterYaw;
+			emitter.ParticleSize = Config.emitterParticleSize;
+			emitter.MaxParticles = Config.emitterMaxParticles;
+			emitter.SamplesX = Config.emitterSamplesX;
+			emitter.SamplesY = Config.emitterSamplesY;
+		}
+
+		/// <summary>
+		/// Builds emitterPattern from Config's pattern values; buildPatternLUT must follow.
+		/// </summary>
+		public static void buildEmitterPattern()
+		{
 			emitterPattern = new PtRtTexture_LWL();
 			
 			byte[] ar;
@@ -204,12 +226,6 @@ namespace WELNONOR
 			// Three bytes per pixel, as produced by both pattern builders. Intensity is later read
 			// from the first channel.
 			emitterPattern.setData(ref ar,3,Config.emitterPatternWidth,Config.emitterPatternHeight);
-
-//******************** build emitter pattern LUT
-
-			ParticleEngine.buildPatternLUT(Config.halfSample);
-
-			return true;
 		}
 
 		public static void getEmitter(ref Emitter emitter)

@@ -42,7 +42,16 @@ static class Gui
 		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 
+	/// <summary>
+	/// Starts as on a first run, with no settings stored.
+	/// </summary>
 	public static FormMaster Start()
+	{
+		Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree("Software\\zenrelia", false);
+		return Restart();
+	}
+
+	public static FormMaster Restart()
 	{
 		Assert.True((bool)Call(program, "createGLWindow", "POFS", 800, 600, 32, false, false));
 		FormMaster form = (FormMaster)program.GetField("form", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

@@ -165,7 +165,7 @@ public class MainWindowTests
 		Gui.RunThenExit(form, 100);
 
 		Config.showGroundGrid = !grid;
-		form = Gui.Start();
+		form = Gui.Restart();
 		try
 		{
 			Assert.Equal(40, form.Left);
@@ -176,8 +176,7 @@ public class MainWindowTests
 		}
 		finally
 		{
-			Gui.Menu(form, "View", "Show Ground Grid").PerformClick();
-			Gui.RunThenExit(form, 100);
+			Gui.Stop();
 		}
 	}
 }
