@@ -46,18 +46,14 @@ namespace WELNONOR
 			/// </summary>
 			public object Parse(string text)
 			{
-				try
-				{
-					return Convert.ChangeType(text.Trim(), Kind, CultureInfo.InvariantCulture);
-				}
-				catch (FormatException)
-				{
-					return null;
-				}
-				catch (OverflowException)
-				{
-					return null;
-				}
+				bool flag;
+				int whole;
+				float number;
+				if (Kind == typeof(bool))
+					return bool.TryParse(text.Trim(), out flag) ? (object)flag : null;
+				if (Kind == typeof(int))
+					return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out whole) ? (object)whole : null;
+				return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (object)number : null;
 			}
 
 			public string Format(object value)

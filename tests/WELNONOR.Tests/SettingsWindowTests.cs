@@ -284,6 +284,8 @@ public class SettingsWindowTests
 			Assert.False(form.formSettings.loadPresetfromFile(file));
 			File.WriteAllLines(file, new string[] { "emitterPosX=30", "noSuchValue=1" });
 			Assert.False(form.formSettings.loadPresetfromFile(file));
+			File.WriteAllLines(file, new string[] { "emitterPosX=30,5" });
+			Assert.False(form.formSettings.loadPresetfromFile(file));
 			Assert.False(form.formSettings.loadPresetfromFile(file + ".missing"));
 			Assert.Equal("11.25", Box(form, "emitterPosX").Text);
 			Assert.Equal(11.25f, Config.emitterPosX);
