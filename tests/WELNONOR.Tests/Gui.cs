@@ -11,14 +11,15 @@ using Xunit;
 [assembly: AssemblyFixture(typeof(RegistryFixture))]
 
 /// <summary>
-/// Keeps the tests' registry (Config, PtWindowSettings) apart from the user's.
+/// Keeps the tests' registry (Config, PtWindowSettings) apart from the user's: Mono keeps the
+/// current user's registry in the folder KeyHandler.user_store names.
 /// </summary>
 public class RegistryFixture
 {
 	public RegistryFixture()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "welnonor-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", path);
+		Type store = typeof(Microsoft.Win32.Registry).Assembly.GetType("Microsoft.Win32.KeyHandler");
+		store.GetField("user_store", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Path.Combine(Path.GetTempPath(), "welnonor-tests"));
 	}
 }
 
