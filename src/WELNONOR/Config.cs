@@ -262,7 +262,7 @@ namespace WELNONOR
                 // Window defaults are set before readSettings so that a window with no stored
                 // values keeps these positions and sizes.
                 windowMain.setDefaults(0, 0, 800, 600, true, false);
-                windowSettings.setDefaults(0, 0, false);
+                windowSettings.setDefaults(800, 0, false);
                 windowProfiler.setDefaults(50, 50, false);
                 windowImg.setDefaults(10, 10, false);
 

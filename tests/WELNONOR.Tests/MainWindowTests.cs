@@ -14,6 +14,7 @@ public class MainWindowTests
 		FormMaster form = Gui.Start();
 		Assert.True(form.Visible);
 		Assert.True(form.formSettings.Visible);
+		Assert.False(form.Bounds.IntersectsWith(form.formSettings.Bounds));
 		Assert.Contains(Gui.Frame(form), b => b > 200);
 		double before = PtTimer.RunningTime;
 		Gui.RunThenExit(form, 500);
