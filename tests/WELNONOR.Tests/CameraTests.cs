@@ -50,8 +50,7 @@ public class CameraTests
 			{ Keys.Add, 2, -1 }, { Keys.Subtract, 2, 1 }, { Keys.X, 2, -1 }, { Keys.Y, 2, 1 },
 			{ Keys.PageUp, 3, -1 }, { Keys.PageDown, 3, 1 }, { Keys.W, 3, -1 }, { Keys.S, 3, 1 }, { Keys.NumPad8, 3, -1 }, { Keys.NumPad2, 3, 1 },
 			{ Keys.A, 4, -1 }, { Keys.D, 4, 1 }, { Keys.NumPad4, 4, -1 }, { Keys.NumPad6, 4, 1 } };
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			for (int k = 0; k < keys.GetLength(0); k++)
 			{
@@ -59,18 +58,13 @@ public class CameraTests
 				AssertOnlyMoved(Step(form, "OnKeyDown", new KeyEventArgs(key)), (int)keys[k, 1], (int)keys[k, 2], key.ToString());
 				AssertOnlyMoved(Step(form, "OnKeyUp", new KeyEventArgs(key)), -1, 0, key + " released");
 			}
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void WheelZoomsAndRightDragRotates()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			AssertOnlyMoved(Step(form, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 100, 100, 120)), 2, -1, "wheel");
 			Thread.Sleep(200);
@@ -81,18 +75,13 @@ public class CameraTests
 			Assert.True(change[3] < 0);
 			Step(form, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 150, 120, 0));
 			AssertOnlyMoved(Step(form, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 200, 200, 0)), -1, 0, "released drag");
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void PresetsPlaceTheCameraAndF4TogglesFollowing()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Gui.Menu(form, "Camera", "Receiver Pos").PerformClick();
 			Assert.Equal(Config.receiverPosX, PtCamera.getPosX());
@@ -108,11 +97,6 @@ public class CameraTests
 			Gui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.F1));
 			Assert.False(RenderEngine.CamFollowParticle);
 			Assert.Equal(new float[] { 0, -66, 1074, -24, -36 }, State());
-		}
-		finally
-		{
-			RenderEngine.CamFollowParticle = false;
-			Gui.Stop();
-		}
+		});
 	}
 }

@@ -54,11 +54,30 @@ static class Gui
 
 	public static FormMaster Restart()
 	{
+		// Runtime state that a new process starts with.
+		Config.paused = false;
+		RenderEngine.CamFollowParticle = false;
 		Assert.True((bool)Call(program, "createGLWindow", "POFS", 800, 600, 32, false, false));
 		FormMaster form = (FormMaster)program.GetField("form", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		// The posted Shown makes the child windows and loads the scene.
 		Application.DoEvents();
 		return form;
+	}
+
+	/// <summary>
+	/// Runs test on a newly started main window, as on a first run, and releases the window.
+	/// </summary>
+	public static void Run(Action<FormMaster> test)
+	{
+		FormMaster form = Start();
+		try
+		{
+			test(form);
+		}
+		finally
+		{
+			Stop();
+		}
 	}
 
 	public static void Stop()

@@ -25,8 +25,7 @@ public class MainWindowTests
 	[Fact]
 	public void EveryViewToggleChangesTheFrame()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			ParticleEngine.forceEmitt();
 			for (int i = 0; i < 10; i++)
@@ -50,20 +49,13 @@ public class MainWindowTests
 				Assert.False(before.SequenceEqual(Gui.Frame(form)), toggle.Text);
 				toggle.PerformClick();
 			}
-		}
-		finally
-		{
-			Config.paused = false;
-			Config.showHUD = true;
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void PauseStaysInStepAcrossMenuSpaceAndSettingsButtons()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			ToolStripMenuItem pause = Gui.Menu(form, "Simulation", "Pause");
 			Button pauseButton = Gui.Field<Button>(form.formSettings, "buttonPause");
@@ -92,19 +84,13 @@ public class MainWindowTests
 			mesh.PerformClick();
 			Assert.NotEqual(useMeshOpt, Config.useMeshOpt);
 			Assert.Equal(Config.useMeshOpt, mesh.Checked);
-		}
-		finally
-		{
-			Config.paused = false;
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void ProfilerShowsSceneTimingsAndHidesOnClose()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			ToolStripMenuItem profiler = Gui.Menu(form, "Window", "Profiler");
 			profiler.PerformClick();
@@ -120,18 +106,13 @@ public class MainWindowTests
 			Assert.False(form.formProfiler.IsDisposed);
 			Assert.False(profiler.Checked);
 			Assert.False(Config.windowProfiler.Visible);
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void AboutShowsCaptionAndVersion()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			string text = null;
 			new Thread(delegate()
@@ -147,11 +128,7 @@ public class MainWindowTests
 			Gui.Menu(form, "Info", "About").PerformClick();
 			Assert.Contains("POFS", text);
 			Assert.Contains("038", text);
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]

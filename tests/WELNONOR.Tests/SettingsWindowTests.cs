@@ -34,8 +34,7 @@ public class SettingsWindowTests
 	[Fact]
 	public void EmitterApplyReplacesTheRunningEmitterAndEmitStartsParticles()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Assert.Equal("500", Box(form, "emitterMaxParticles").Text);
 			Set(form, "emitterParticleSpeed", "400");
@@ -65,18 +64,13 @@ public class SettingsWindowTests
 			Set(form, "emitterMaxParticles", "many");
 			Click(form, "buttonApplyEmitter");
 			Assert.Equal(123, Config.emitterMaxParticles);
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void PatternApplyBuildsTheExpOrCosPatternAndItsLUT()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Set(form, "emitterSamplesX", "2");
 			Set(form, "emitterPosX", "10");
@@ -114,48 +108,44 @@ public class SettingsWindowTests
 			Assert.Equal(0, expected[0]);
 			Assert.Equal(expected[3 * (1 * 5 + 1)] / 255f, lut[6, 1].intensity, 5);
 			Assert.Equal(new float[] { 5, -5 }, new float[] { lut[0, 1].Position.z, lut[5, 1].Position.z });
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void PatternFromAnImageTakesItsRedChannel()
 	{
-		FormMaster form = Gui.Start();
 		string file = Temp("pattern.bmp");
 		try
 		{
-			using (Bitmap image = new Bitmap(3, 1, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+			Gui.Run(form =>
 			{
-				image.SetPixel(0, 0, Color.FromArgb(51, 0, 0));
-				image.SetPixel(1, 0, Color.FromArgb(255, 0, 0));
-				image.SetPixel(2, 0, Color.FromArgb(0, 255, 255));
-				image.Save(file, System.Drawing.Imaging.ImageFormat.Bmp);
-			}
-			Assert.True((bool)Gui.Call(form.formSettings, "loadPattern", file));
-			Assert.Equal(file, Config.lastPatternFile);
-			EmitterPatternLUT[,] lut = ParticleEngine.emitterPatternLUT;
-			Assert.Equal(new float[] { 0.2f, 1, 0 }, new float[] { lut[0, 0].intensity, lut[1, 0].intensity, lut[2, 0].intensity });
+				using (Bitmap image = new Bitmap(3, 1, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+				{
+					image.SetPixel(0, 0, Color.FromArgb(51, 0, 0));
+					image.SetPixel(1, 0, Color.FromArgb(255, 0, 0));
+					image.SetPixel(2, 0, Color.FromArgb(0, 255, 255));
+					image.Save(file, System.Drawing.Imaging.ImageFormat.Bmp);
+				}
+				Assert.True((bool)Gui.Call(form.formSettings, "loadPattern", file));
+				Assert.Equal(file, Config.lastPatternFile);
+				EmitterPatternLUT[,] lut = ParticleEngine.emitterPatternLUT;
+				Assert.Equal(new float[] { 0.2f, 1, 0 }, new float[] { lut[0, 0].intensity, lut[1, 0].intensity, lut[2, 0].intensity });
 
-			Assert.False((bool)Gui.Call(form.formSettings, "loadPattern", file + ".missing"));
-			Assert.Equal(file, Config.lastPatternFile);
-			Assert.Equal(3, ParticleEngine.emitterPattern.Width);
+				Assert.False((bool)Gui.Call(form.formSettings, "loadPattern", file + ".missing"));
+				Assert.Equal(file, Config.lastPatternFile);
+				Assert.Equal(3, ParticleEngine.emitterPattern.Width);
+			});
 		}
 		finally
 		{
 			File.Delete(file);
-			Gui.Stop();
 		}
 	}
 
 	[Fact]
 	public void ReceiverAndFibreApply()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Set(form, "receiverPosX", "1234");
 			Set(form, "receiverSize", "50");
@@ -174,18 +164,13 @@ public class SettingsWindowTests
 			Gui.Menu(form, "Scene", "fibre.ase").PerformClick();
 			Assert.Equal(3000f, Scene.model.meshs[0].BB.fMaxVertex.x);
 			Assert.Equal(3000f, Scene.model.meshs[1].triangles.Max(t => t.fV2.x));
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void PulseMeasurementDrawsBothGraphs()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Set(form, "emitterParticleSpeed", "3000");
 			((CheckBox)Box(form, "emitterAutoEmitt")).Checked = false;
@@ -211,93 +196,91 @@ public class SettingsWindowTests
 				Bitmap graph = (Bitmap)box.Image;
 				Assert.Contains(Enumerable.Range(0, graph.Width * graph.Height), i => graph.GetPixel(i % graph.Width, i / graph.Width).ToArgb() == Color.Red.ToArgb());
 			}
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void ScreenshotSavesTheView()
 	{
-		FormMaster form = Gui.Start();
 		string file = Temp("shot.png");
 		try
 		{
-			Gui.Frame(form);
-			RenderEngine.saveViewPortToFile(file);
-			using (Bitmap shot = new Bitmap(file))
+			Gui.Run(form =>
 			{
-				Assert.Equal(RenderEngine.fScreenWidth, shot.Width);
-				Assert.NotEqual(shot.GetPixel(10, 10), shot.GetPixel(shot.Width / 2, shot.Height / 2));
-			}
+				Gui.Frame(form);
+				RenderEngine.saveViewPortToFile(file);
+				using (Bitmap shot = new Bitmap(file))
+				{
+					Assert.Equal(RenderEngine.fScreenWidth, shot.Width);
+					Assert.NotEqual(shot.GetPixel(10, 10), shot.GetPixel(shot.Width / 2, shot.Height / 2));
+				}
+			});
 		}
 		finally
 		{
 			File.Delete(file);
-			Gui.Stop();
 		}
 	}
 
 	[Fact]
 	public void PresetsRoundTripEveryValueAndRefuseABadOne()
 	{
-		FormMaster form = Gui.Start();
 		string file = Temp("preset.txt");
 		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 		try
 		{
-			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-			Control[] boxes = form.formSettings.Controls.OfType<GroupBox>().SelectMany(g => g.Controls.OfType<Control>()).Where(c => c is TextBox || c is CheckBox).ToArray();
-			Assert.Equal(35, boxes.Length);
-			string[] whole = { "emitterMaxParticles", "emitterSamplesX", "emitterSamplesY", "emitterPatternWidth", "emitterPatternHeight" };
-			foreach (Control box in boxes)
+			Gui.Run(form =>
 			{
-				if (box is CheckBox)
-					((CheckBox)box).Checked = !((CheckBox)box).Checked;
-				else
-					box.Text = whole.Contains(box.Name)
-						? (int.Parse(box.Text) + 2).ToString()
-						: (float.Parse(box.Text, CultureInfo.InvariantCulture) + 1.25f).ToString(CultureInfo.InvariantCulture);
-			}
-			string[] saved = boxes.Select(b => b is CheckBox ? ((CheckBox)b).Checked.ToString() : b.Text).ToArray();
-			Assert.True(form.formSettings.savePresetToFile(file));
-			Assert.Contains("emitterPosX=11.25", File.ReadAllLines(file));
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				Control[] boxes = form.formSettings.Controls.OfType<GroupBox>().SelectMany(g => g.Controls.OfType<Control>()).Where(c => c is TextBox || c is CheckBox).ToArray();
+				Assert.Equal(35, boxes.Length);
+				string[] whole = { "emitterMaxParticles", "emitterSamplesX", "emitterSamplesY", "emitterPatternWidth", "emitterPatternHeight" };
+				foreach (Control box in boxes)
+				{
+					if (box is CheckBox)
+						((CheckBox)box).Checked = !((CheckBox)box).Checked;
+					else
+						box.Text = whole.Contains(box.Name)
+							? (int.Parse(box.Text) + 2).ToString()
+							: (float.Parse(box.Text, CultureInfo.InvariantCulture) + 1.25f).ToString(CultureInfo.InvariantCulture);
+				}
+				string[] saved = boxes.Select(b => b is CheckBox ? ((CheckBox)b).Checked.ToString() : b.Text).ToArray();
+				Assert.True(form.formSettings.savePresetToFile(file));
+				Assert.Contains("emitterPosX=11.25", File.ReadAllLines(file));
 
-			foreach (Control box in boxes)
-			{
-				if (box is CheckBox)
-					((CheckBox)box).Checked = !((CheckBox)box).Checked;
-				else
-					box.Text = "1";
-			}
-			Assert.True(form.formSettings.loadPresetfromFile(file));
-			Assert.Equal(saved, boxes.Select(b => b is CheckBox ? ((CheckBox)b).Checked.ToString() : b.Text).ToArray());
-			Assert.Equal(11.25f, Config.emitterPosX);
-			Assert.Equal(9, Config.emitterPatternWidth);
-			Assert.Equal(1001.25f, Config.receiverSize);
-			Assert.Equal(5001.25f, Config.fibreLength);
-			Assert.Equal(502, ParticleEngine.MaxParticles);
+				foreach (Control box in boxes)
+				{
+					if (box is CheckBox)
+						((CheckBox)box).Checked = !((CheckBox)box).Checked;
+					else
+						box.Text = "1";
+				}
+				Assert.True(form.formSettings.loadPresetfromFile(file));
+				Assert.Equal(saved, boxes.Select(b => b is CheckBox ? ((CheckBox)b).Checked.ToString() : b.Text).ToArray());
+				Assert.Equal(11.25f, Config.emitterPosX);
+				Assert.Equal(9, Config.emitterPatternWidth);
+				Assert.Equal(1001.25f, Config.receiverSize);
+				Assert.Equal(5001.25f, Config.fibreLength);
+				Assert.Equal(502, ParticleEngine.MaxParticles);
 
-			File.WriteAllLines(file, new string[] { "emitterPosX=30", "receiverSize=abc" });
-			Assert.False(form.formSettings.loadPresetfromFile(file));
-			File.WriteAllLines(file, new string[] { "emitterPosX=30", "noSuchValue=1" });
-			Assert.False(form.formSettings.loadPresetfromFile(file));
-			File.WriteAllLines(file, new string[] { "emitterPosX=30,5" });
-			Assert.False(form.formSettings.loadPresetfromFile(file));
-			Assert.False(form.formSettings.loadPresetfromFile(file + ".missing"));
-			Assert.Equal("11.25", Box(form, "emitterPosX").Text);
-			Assert.Equal(11.25f, Config.emitterPosX);
+				File.WriteAllLines(file, new string[] { "emitterPosX=30", "receiverSize=abc" });
+				Assert.False(form.formSettings.loadPresetfromFile(file));
+				File.WriteAllLines(file, new string[] { "emitterPosX=30", "noSuchValue=1" });
+				Assert.False(form.formSettings.loadPresetfromFile(file));
+				File.WriteAllLines(file, new string[] { "emitterPosX=30,5" });
+				Assert.False(form.formSettings.loadPresetfromFile(file));
+				Assert.False(form.formSettings.loadPresetfromFile(file + ".missing"));
+				Assert.Equal("11.25", Box(form, "emitterPosX").Text);
+				Assert.Equal(11.25f, Config.emitterPosX);
 
-			Box(form, "emitterYaw").Text = "west";
-			Assert.False(form.formSettings.savePresetToFile(file));
+				Box(form, "emitterYaw").Text = "west";
+				Assert.False(form.formSettings.savePresetToFile(file));
+			});
 		}
 		finally
 		{
 			Thread.CurrentThread.CurrentCulture = culture;
 			File.Delete(file);
-			Gui.Stop();
 		}
 	}
 }

@@ -75,8 +75,7 @@ public class SimulationTests
 	[Fact]
 	public void ShippedSceneLoadsAtStartAndFromTheSceneMenu()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Assert.True(Scene.IsLoaded);
 			Assert.Equal("POFS [fibre.ase]", form.Text);
@@ -95,18 +94,13 @@ public class SimulationTests
 			Assert.NotSame(loaded, Scene.model);
 			Assert.True(Scene.IsLoaded);
 			Assert.False(ParticleEngine.getParticle(0).IsUsed);
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void EmittedParticlesTravelInsideTheFibreAtTheirMediumsSpeed()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			ParticleEngine.forceEmitt();
 			for (int i = 0; i < 40; i++)
@@ -125,11 +119,7 @@ public class SimulationTests
 				Assert.Equal(Config.emitterParticleSpeed / p.getCurrentN(), p.getCurrentSpeed());
 				Assert.Contains(p.getCurrentN(), new float[] { 1.49f, 1.46f });
 			}
-		}
-		finally
-		{
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
@@ -161,8 +151,7 @@ public class SimulationTests
 	[Fact]
 	public void CoreReflectsBeyondTheCriticalAngleAndRefractsBelowIt()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			foreach (bool meshOpt in new bool[] { true, false })
 			{
@@ -181,20 +170,13 @@ public class SimulationTests
 				Assert.InRange(Radial(p.Position), 58, 100);
 				Assert.Equal(1000 / 1.46f, p.getCurrentSpeed());
 			}
-		}
-		finally
-		{
-			Config.useMeshOpt = true;
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void RefractionIntoALessDenseMediumBendsAlikeFromEitherSide()
 	{
-		FormMaster form = Gui.Start();
-		float air = Config.defNAir;
-		try
+		Gui.Run(form =>
 		{
 			Config.useMeshOpt = false;
 			// Leaving the core (1.49) for the cladding (1.46) ...
@@ -204,20 +186,13 @@ public class SimulationTests
 			double entering = AngleAfterRefraction(Launch(Along(100, 120), AtAngle(60, -1), 1.49f));
 			Assert.True(leaving > 60);
 			Assert.Equal(leaving, entering, 3);
-		}
-		finally
-		{
-			Config.defNAir = air;
-			Config.useMeshOpt = true;
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void BothMeshSearchesGiveTheSamePath()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Vertex3f[][] paths = new Vertex3f[2][];
 			foreach (bool meshOpt in new bool[] { true, false })
@@ -227,53 +202,46 @@ public class SimulationTests
 				paths[meshOpt ? 0 : 1] = Enumerable.Range(0, 60).Select(i => { Frames(1); return p.Position; }).ToArray();
 			}
 			Assert.Equal(paths[0], paths[1]);
-		}
-		finally
-		{
-			Config.useMeshOpt = true;
-			Gui.Stop();
-		}
+		});
 	}
 
 	[Fact]
 	public void ParticlesEndAtTheReceiverOrWithTheirLifetime()
 	{
-		FormMaster form = Gui.Start();
-		float receiverX = Config.receiverPosX;
 		try
 		{
-			Config.receiverPosX = 300;
-			Scene.buildReceiver();
-			Particle p = Launch(new Vertex3f(100, 0, 0), new Vertex3f(1, 0, 0), 1.49f);
-			Frames(3);
-			Assert.Equal(1, ParticleEngine.CurrentParticles);
-			Frames(10);
-			Assert.True(p.IsDone);
-			Assert.True(p.Position.x < 300);
-			Assert.Equal(0, ParticleEngine.CurrentParticles);
+			Gui.Run(form =>
+			{
+				Config.receiverPosX = 300;
+				Scene.buildReceiver();
+				Particle p = Launch(new Vertex3f(100, 0, 0), new Vertex3f(1, 0, 0), 1.49f);
+				Frames(3);
+				Assert.Equal(1, ParticleEngine.CurrentParticles);
+				Frames(10);
+				Assert.True(p.IsDone);
+				Assert.True(p.Position.x < 300);
+				Assert.Equal(0, ParticleEngine.CurrentParticles);
 
-			p = Launch(new Vertex3f(100, 0, 0), new Vertex3f(1, 0, 0), 1.49f);
-			Emitter emitter = null;
-			ParticleEngine.getEmitter(ref emitter);
-			p.Age = emitter.ParticleLifeTime - 0.06f;
-			Frames(1);
-			Assert.True(p.IsUsed);
-			Frames(1);
-			Assert.False(p.IsUsed);
+				p = Launch(new Vertex3f(100, 0, 0), new Vertex3f(1, 0, 0), 1.49f);
+				Emitter emitter = null;
+				ParticleEngine.getEmitter(ref emitter);
+				p.Age = emitter.ParticleLifeTime - 0.06f;
+				Frames(1);
+				Assert.True(p.IsUsed);
+				Frames(1);
+				Assert.False(p.IsUsed);
+			});
 		}
 		finally
 		{
-			Config.receiverPosX = receiverX;
 			Scene.buildReceiver();
-			Gui.Stop();
 		}
 	}
 
 	[Fact]
 	public void FollowModeKeepsTheCameraOnAParticle()
 	{
-		FormMaster form = Gui.Start();
-		try
+		Gui.Run(form =>
 		{
 			Gui.Menu(form, "Simulation", "Pause").PerformClick();
 			Launch(new Vertex3f(2000, 0, 0), new Vertex3f(1, 0, 0), 1.49f);
@@ -281,12 +249,6 @@ public class SimulationTests
 			Gui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.F4));
 			form.render();
 			Assert.Equal(2000, PtCamera.getPosX());
-		}
-		finally
-		{
-			Config.paused = false;
-			RenderEngine.CamFollowParticle = false;
-			Gui.Stop();
-		}
+		});
 	}
 }
