@@ -354,9 +354,10 @@ namespace WELNONOR
 					if (pair.Length == 2 && s.Name == pair[0].Trim())
 						setting = s;
 				}
-				if (setting == null || setting.Parse(pair[1]) == null)
+				object value = (setting == null) ? null : setting.Parse(pair[1]);
+				if (value == null)
 					return false;
-				values[setting] = setting.Parse(pair[1]);
+				values[setting] = value;
 			}
 			foreach (Setting s in values.Keys)
 			{
