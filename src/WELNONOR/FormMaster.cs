@@ -954,6 +954,7 @@ namespace WELNONOR
 		{
 			FormInfo f = new FormInfo();
 			f.ShowDialog();			
+			f.Dispose();
 		}
 
 		private void useMeshAccelerationToolStripMenuItem_Click(object sender, System.EventArgs e)

@@ -687,7 +687,7 @@ namespace WELNONOR
 				intensityY = (int)Math.Round(((EmitterPulseParams)fMeasurePulseTransmitter[0]).Intensity*yStep);
 				y1 = fPbEmitter.Image.Height - intensityY;
 
-				g.DrawLine(new Pen(Color.Red),x,y,x1,y1);
+				g.DrawLine(Pens.Red,x,y,x1,y1);
 			}
 			else
 			{
@@ -709,10 +709,11 @@ namespace WELNONOR
 					intensityY = (int)Math.Round(((EmitterPulseParams)fMeasurePulseTransmitter[i]).Intensity*yStep);
 					y1 = fPbEmitter.Image.Height - intensityY;
 
-					g.DrawLine(new Pen(Color.Red),x,y,x1,y1);
+					g.DrawLine(Pens.Red,x,y,x1,y1);
 				}
 			}
 
+			g.Dispose();
 			fPbEmitter.Refresh();
 
 			float totalMeasureTimeDif = 0.0f;
@@ -791,7 +792,7 @@ namespace WELNONOR
 					intensityY = (int)Math.Round(buffer*yStep);
 					y1 = fPbReceiver.Image.Height - heightSpace - intensityY;
 
-					g.DrawLine(new Pen(Color.Red),x,y,x1,y1);
+					g.DrawLine(Pens.Red,x,y,x1,y1);
 					
 					startTime = ((EmitterPulseParams)fMeasurePulseReceiver[meas]).TimeStamp;
 					buffer = ((EmitterPulseParams)fMeasurePulseReceiver[meas]).Intensity;	
@@ -815,9 +816,10 @@ namespace WELNONOR
 			intensityY1 = (int)Math.Round(buffer*yStep);
 			int y111 = fPbReceiver.Image.Height - heightSpace - intensityY1;
 
-			g.DrawLine(new Pen(Color.Red),x2,y11,x11,y111);
+			g.DrawLine(Pens.Red,x2,y11,x11,y111);
 
 
+			g.Dispose();
 			fPbReceiver.Refresh();
 
 			float totalMeasureTimeDif = 0.0f;
@@ -1545,11 +1547,11 @@ namespace WELNONOR
 			float angleY;
 			float y;
 
-			// Loops are inclusive of centerX and centerY, so width and height are expected to be
-			// odd. With even sizes, the index goes out of the array.
-			for(int i=-centerX;i<=centerX;i++)
+			// The loops run over the u by v pixels around the centre: -centerX to centerX for odd
+			// sizes, -centerX to centerX-1 for even ones.
+			for(int i=-centerX;i<u-centerX;i++)
 			{
-				for(int j=-centerY;j<=centerY;j++)
+				for(int j=-centerY;j<v-centerY;j++)
 				{
 					// centerX or centerY is 0 when that size is 1, which would divide by zero;
 					// only the 1x1 case returns early.

@@ -65,8 +65,9 @@ namespace WELNONOR
 		/// </summary>
 		public static void free()
 		{
-			// delete ground quads and border lines
+			// delete ground quads and border lines, and the sphere
 			if (fGroundGridDL > 0) Gl.glDeleteLists(fGroundGridDL, 1);
+			if (fSphereDL > 0) Gl.glDeleteLists(fSphereDL, 1);
 
 		}
 
@@ -523,10 +524,8 @@ namespace WELNONOR
 				font.glPrint(20, fScreenHeight - 100, 0.8f, "Curr Particles: " + ParticleEngine.CurrentParticles.ToString(), 0, fScreenWidth, fScreenHeight);
 				if (Config.paused == true)
 					font.glPrint(20, fScreenHeight - 120, 0.8f, "Paused", 0, fScreenWidth, fScreenHeight);
-				// Uses the same line as "Paused", so when both are set the two texts are drawn
-				// over each other.
 				if (CamFollowParticle)
-					font.glPrint(20, fScreenHeight - 120, 0.8f, "CamFollowParticle", 0, fScreenWidth, fScreenHeight);
+					font.glPrint(20, fScreenHeight - 140, 0.8f, "CamFollowParticle", 0, fScreenWidth, fScreenHeight);
 
 				return true;
 			}

@@ -25,6 +25,7 @@ public class SettingsStoreTests
 		Config.emitterMaxParticles = 77;
 		Config.emitterPatternWidth = 9;
 		Config.useMeshOpt = false;
+		Config.showBorders = false;
 		Config.regIniSave();
 
 		Config.lastFile = "";
@@ -33,6 +34,7 @@ public class SettingsStoreTests
 		Config.emitterMaxParticles = 1;
 		Config.emitterPatternWidth = 1;
 		Config.useMeshOpt = true;
+		Config.showBorders = true;
 		Config.regIniRead();
 
 		Assert.Equal("other.ase", Config.lastFile);
@@ -41,7 +43,19 @@ public class SettingsStoreTests
 		Assert.Equal(77, Config.emitterMaxParticles);
 		Assert.Equal(9, Config.emitterPatternWidth);
 		Assert.False(Config.useMeshOpt);
+		Assert.False(Config.showBorders);
 		Assert.False(Config.firstStart);
+	}
+
+	[Fact]
+	public void ConfigFallsBackOnAMissingValueForThatValueOnly()
+	{
+		Config.emitterPosY = 7;
+		Config.regIniSave();
+		Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\zenrelia\\POFS\\test\\settings", true).DeleteValue("emitterPosX");
+		Config.regIniRead();
+		Assert.Equal(-570f, Config.emitterPosX);
+		Assert.Equal(7f, Config.emitterPosY);
 	}
 
 	[Fact]

@@ -108,6 +108,13 @@ public class SettingsWindowTests
 			Assert.Equal(0, expected[0]);
 			Assert.Equal(expected[3 * (1 * 5 + 1)] / 255f, lut[6, 1].intensity, 5);
 			Assert.Equal(new float[] { 5, -5 }, new float[] { lut[0, 1].Position.z, lut[5, 1].Position.z });
+
+			// An even width has its centre column right of the middle.
+			Set(form, "emitterPatternWidth", "4");
+			Click(form, "buttonApplyPattern");
+			ParticleEngine.buildEmitterPattern_Cos(out expected, 4, 3, new Vertex3f(1, 0, 0), 1, 0.5f, 20, 10, 90, 90);
+			Assert.Equal(128, expected[3 * (1 * 4 + 2)]);
+			Assert.Equal(8, ParticleEngine.emitterPatternLUT.GetLength(0));
 		});
 	}
 
