@@ -57,9 +57,12 @@ namespace Zenrelia
             }
 
             // If the size would not change, the method returns true and orgBmp keeps the same
-            // instance. The clone in bmp is not disposed on this path.
+            // instance; the clone in bmp is released.
             if (width == orgBmp.Width && height == orgBmp.Height)
+            {
+                bmp.Dispose();
                 return true;
+            }
 
             // The caller's reference now points at the new bitmap. The old instance is not
             // disposed here, so the caller still owns it.
@@ -143,12 +146,13 @@ namespace Zenrelia
                 g.DrawImage(bmp, 0, 0, width, height);
                 g.Dispose();
 
-                // bmp is replaced by a clone of bmpOut. Neither bmpOut nor the previous bmp is
-                // disposed here.
-                bmp = bmpOut.Clone() as Bitmap;
+                // bmp is replaced by bmpOut. The previous bmp is not disposed here, so the caller
+                // still owns it.
+                bmp = bmpOut;
             }
             catch
             {
+                bmpOut.Dispose();
                 MessageBox.Show("This function doesn't support resizing of this image format!", "PtBitmap", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
@@ -337,8 +341,9 @@ namespace Zenrelia
                 // changePixelFormat reports no failure, so tmp may be null here. bmp32ToByte32
                 // then returns false on null.
                 PtBitmap.changePixelFormat(ref bmp, out tmp, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
-                    return false;
+                using (tmp)
+                    if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
+                        return false;
             }
 
 
@@ -347,8 +352,9 @@ namespace Zenrelia
             {
                 Bitmap tmp;
                 PtBitmap.changePixelFormat(ref bmp, out tmp, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
-                    return false;
+                using (tmp)
+                    if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
+                        return false;
             }
 
             //convert indexed to 32 bit argb
@@ -357,8 +363,9 @@ namespace Zenrelia
             {
                 Bitmap tmp;
                 PtBitmap.changePixelFormat(ref bmp, out tmp, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
-                    return false;
+                using (tmp)
+                    if (!PtBitmap.bmp32ToByte32(ref tmp, out pixels))
+                        return false;
             }
 
             else
@@ -419,8 +426,9 @@ namespace Zenrelia
                 // The indexed image is converted to 32bpp RGB first, so the 4-to-3 byte packer can
                 // read it.
                 PtBitmap.changePixelFormat(ref bmp, out tmp, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
-                if (!PtBitmap.bmp32ToByte24(ref tmp, out pixels))
-                    return false;
+                using (tmp)
+                    if (!PtBitmap.bmp32ToByte24(ref tmp, out pixels))
+                        return false;
             }
             else
             {
@@ -755,11 +763,11 @@ namespace Zenrelia
                         //Use this transformation to weight each color component equally and
                         //produce a less realistic gray-scale image
                         colorMatrix = new System.Drawing.Imaging.ColorMatrix(new float[][]    {
-                                   new float[] {0.5f,0.5f,0.5f, 0, 0},
+                                   new float[] {1/3f,1/3f,1/3f, 0, 0},
 
-                                   new float[] {0.5f,0.5f,0.5f, 0, 0},
+                                   new float[] {1/3f,1/3f,1/3f, 0, 0},
 
-                                   new float[] {0.5f,0.5f,0.5f, 0, 0},
+                                   new float[] {1/3f,1/3f,1/3f, 0, 0},
 
                                    new float[] {      0,      0,      0, 1, 0, 0},
 
@@ -770,13 +778,14 @@ namespace Zenrelia
                           });
                     
                 }
-                // Rows 3 to 5 pass alpha through and add no translation. The 0.5 weights in the
-                // other branch add up to 1.5, so bright colours clip to white.
+                // Rows 3 to 5 pass alpha through and add no translation. The 1/3 weights in the
+                // other branch add up to 1 as well.
                 System.Drawing.Imaging.ImageAttributes imgAttributes = new System.Drawing.Imaging.ImageAttributes();
                 imgAttributes.SetColorMatrix(colorMatrix);
 
                 g.DrawImage(inBmp, new Rectangle(0, 0, inBmp.Width, inBmp.Height), 0, 0, inBmp.Width, inBmp.Height, GraphicsUnit.Pixel, imgAttributes);
                 g.Dispose();
+                imgAttributes.Dispose();
             }
             catch
             {
@@ -828,6 +837,7 @@ namespace Zenrelia
 
 
             bmp.Save(imageName, jpegCodec, encoderParams);
+            encoderParams.Dispose();
             return true;
 
         }

@@ -418,9 +418,11 @@ namespace Zenrelia
 		{
 			#region Define Splines
 			int bp, helper;
-			// Upper bound on the number of distinct colours after quantisation, (256 / level)^3.
-			// For example, level 32 gives 8 * 8 * 8 = 512 slots.
-			int cBSplits = (int)(256 / (double)compressLevel * (256 / (double)compressLevel) * (256 / (double)compressLevel));
+			// Upper bound on the number of distinct colours after quantisation: each channel takes
+			// the multiples of the level up to 255 / level rounded, plus 255. For example, level 32
+			// gives 0, 32, ..., 224, 255, so 9 * 9 * 9 = 729 slots.
+			int steps = (int)Math.Round(255.0 / compressLevel, MidpointRounding.AwayFromZero) + 1;
+			int cBSplits = steps * steps * steps;
 			float d = compressLevel / 2.0f;
 
 			byte[] byte_spliner = new byte[256];

@@ -7,10 +7,11 @@ namespace Zenrelia
     {
 
         /// <summary>
-        /// Shared by random and randomAround and created lazily on first use; it is never locked,
-        /// so calls from several threads share one generator.
+        /// Shared by random and randomAround and created lazily on first use. Random is not
+        /// thread-safe, so every use and re-seed holds fRandLock.
         /// </summary>
         private static Random fAutoRand;
+        private static readonly object fRandLock = new object();
 
         /// <summary>
         /// converts Degrees to Radians
@@ -226,11 +227,12 @@ namespace Zenrelia
             if (roundToRange == 0f)
                 roundToRange = 1.0f;
             float val = value / roundToRange;
-            // The cast truncates toward zero, so negatives round oddly: value -1.7 with step 1
-            // gives val -1.7, fraction -0.7, and the result is -1 rather than -2.
-            if (val - ((int)val) >= 0.5f)
-                return ((float)((int)val + 1.0f) * roundToRange);
-            return ((int)val * roundToRange);
+            // Rounding down first keeps the fraction positive, so value -1.7 with step 1 gives
+            // -2 + 0.3 and the result is -2.
+            int below = (int)Math.Floor(val);
+            if (val - below >= 0.5f)
+                return ((float)(below + 1.0f) * roundToRange);
+            return (below * roundToRange);
         }
 
         /// <summary>
@@ -276,7 +278,8 @@ namespace Zenrelia
             // The parameterless Random is seeded from the tick count, so the short pause keeps two
             // quick re-seeds from yielding the same sequence.
             Thread.Sleep(1);
-            fAutoRand = new Random();
+            lock (fRandLock)
+                fAutoRand = new Random();
         }
 
         /// <summary>
@@ -286,15 +289,22 @@ namespace Zenrelia
         /// <returns></returns>
         public static float random(float maxVal)
         {
-            if (fAutoRand == null)
-                initRandomGenerator();
-            return ((float)fAutoRand.NextDouble()) * maxVal;
+            lock (fRandLock)
+            {
+                if (fAutoRand == null)
+                    initRandomGenerator();
+                return ((float)fAutoRand.NextDouble()) * maxVal;
+            }
         }
         public static float randomAround(float maxVal)
         {
-            if (fAutoRand == null)
-                initRandomGenerator();
-            double x = fAutoRand.NextDouble();
+            double x;
+            lock (fRandLock)
+            {
+                if (fAutoRand == null)
+                    initRandomGenerator();
+                x = fAutoRand.NextDouble();
+            }
             // Maps NextDouble's [0,1) to [-maxVal, maxVal): 0.25 with maxVal 4 gives -4 + 2 = -2.
             return (-(float)maxVal + ((float)x) * 2.0f * maxVal);
         }
