@@ -132,15 +132,16 @@ namespace Calriren
 
             Vertex3f dst = new Vertex3f(0, 0, 0);
 
-            // Each wheel notch adds 20 * fCamSpeedMulti to the zoom still to travel, and that
-            // distance is spent over the following frames for smooth zooming.
+            // Each wheel notch (a delta of 120) since the last update adds 20 * fCamSpeedMulti to
+            // the zoom still to travel, and that distance is spent over the following frames for
+            // smooth zooming.
             if (fMouseWheelDelta > 0)
             {
-                fMouseScrollDst += 20f * fCamSpeedMulti;
+                fMouseScrollDst += 20f * fCamSpeedMulti * fMouseWheelDelta / 120f;
             }
             else if (fMouseWheelDelta < 0)
             {
-                fMouseScrollDst -= 20f * fCamSpeedMulti;
+                fMouseScrollDst -= 20f * fCamSpeedMulti * -fMouseWheelDelta / 120f;
             }
             // With the defaults 100 * 5 * 10, this comes to 5000 units per second of wheel zoom.
             float stepSpeed = fMouseSpeed * fMouseScrollZoomStep * (float)stepStateTime * fCamSpeedMulti;
@@ -275,7 +276,7 @@ namespace Calriren
 
         public static void setKey_Wheel(int mouseWheelDelta)
         {
-            fMouseWheelDelta = mouseWheelDelta;
+            fMouseWheelDelta += mouseWheelDelta;
         }
         /// <summary>
         /// Resets the old position to the click point so the first drag frame does not jump.

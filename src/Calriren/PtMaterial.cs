@@ -281,8 +281,7 @@ namespace Calriren
 			RefractionIndex = refractionIndex;
 
 			Shine = 0.0f;           	
-			// Both the argument and ShineStrenght end up as 0 whatever value is passed.
-			ShineStrenght = shineStrenght = 0.0f;	    			
+			ShineStrenght = shineStrenght;	    			
 			Alpha = 1.0f - Transparency;
 		}
 

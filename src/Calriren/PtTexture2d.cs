@@ -114,6 +114,7 @@ namespace Calriren
                 (bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
             {
                 MessageBox.Show(bmp.PixelFormat.ToString() + " not supported");
+                bmp.Dispose();
                 return false;
             }
 
@@ -357,6 +358,7 @@ namespace Calriren
                 Gl.glReadPixels(0, 0, fWidth, fHeight, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, data);
 
 
+                bmp.Dispose();
                 PtBitmap.array32ToBitmap32(ref data, out bmp, fWidth, fHeight);
 
                 // glReadPixels returns rows bottom first, so the bitmap is flipped vertically.

@@ -68,13 +68,12 @@ namespace Calriren
             //smooth the fps number out, and calculate some minimal statistics
             fInternalFPS++;
             // FPS is frames divided by the time actually gathered: 61 frames over 1.02 s gives
-            // about 59.8. Subtracting instead of zeroing carries the overshoot into the next
-            // window.
+            // about 59.8. Frames and time both start again from zero for the next window.
             if (fTickCounter >= fSmoothingTime)
             {
                 fFPS = (float)((double)fInternalFPS / fTickCounter);
                 fInternalFPS = 0;
-                fTickCounter -= fSmoothingTime;
+                fTickCounter = 0;
                 // For the first two seconds min and max just follow the latest value, so start-up
                 // frames don't fix the extremes.
                 if (fRunningTime > 2.0f)

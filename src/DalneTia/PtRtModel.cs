@@ -118,7 +118,7 @@ namespace DalneTia
 			meshs[0].triangles[1] = new PtRtTriangle_LWL();
 			c1.init(ref p1);c2.init(ref p3);c3.init(ref p4);
 			// UVs are chosen so the two triangles together map the full 0..1 square.
-			t1.init(1,0);t2.init(1,1);t3.init(0,1);
+			t1.init(0,0);t2.init(1,1);t3.init(0,1);
 			meshs[0].triangles[1].initData(c1,c2,c3,t1,t2,t3,false);
 			meshs[0].triangles[1].MatID = 0;
 		}
@@ -164,7 +164,11 @@ namespace DalneTia
 			}
 		}
 
-		public void assignDataFromASE(ref LansaTor.PtAseLoader3_LWL loader,int matOffset)
+		/// <summary>
+		/// Returns false when a slot stays empty: a mesh id missing or out of range, or two meshes
+		/// with the same id.
+		/// </summary>
+		public bool assignDataFromASE(ref LansaTor.PtAseLoader3_LWL loader,int matOffset)
 		{
 			int numMeshes = 0;
 			int numDrawTriangles = 0;
@@ -188,8 +192,8 @@ namespace DalneTia
 			for(int j = 0; j < numMeshes; j++)
 			{
 				// Slot j takes the first loader mesh whose id is j and that has at least one
-				// triangle. The break stops later meshs with the same id from overwriting it. A
-				// slot with no match stays null.
+				// triangle. The break stops later meshs with the same id from overwriting it, so
+				// another slot then has no match and stays null.
 				foreach(LansaTor.PtMesh_LWL m in loader.fGlMeshs)
 				{
 					string matName = m.Name;
@@ -269,6 +273,7 @@ namespace DalneTia
 					}
 				}			
 			}
+			return Array.IndexOf(meshs, null) < 0;
 		}
 
 		public void buildModelDLs(ref ArrayList matList)

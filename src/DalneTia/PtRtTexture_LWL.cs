@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
@@ -78,6 +79,7 @@ namespace DalneTia
 			{
 				MessageBox.Show(bmp.PixelFormat.ToString()
 					+ " not supported");
+				bmp.Dispose();
 				return false;
 			}
 			return true;
@@ -174,10 +176,10 @@ namespace DalneTia
 				case RtTextureInterPolation_LWL.NEAREST:
 					dummy1 = u * fWidth;
 					dummy2 = v * fHeight;
-					// The cast truncates, so x1 and y1 are the texel below the sample point and
-					// dummyx1 and dummyy1 are the fractions past it.
-					x1 = (int)dummy1;
-					y1 = (int)dummy2;
+					// Rounding down, also for negative coordinates, makes x1 and y1 the texel below
+					// the sample point and dummyx1 and dummyy1 the fractions past it.
+					x1 = (int)Math.Floor(dummy1);
+					y1 = (int)Math.Floor(dummy2);
 					float dummyx1 = dummy1 - x1;
 					float dummyy1 = dummy2 - y1;
 					// check neighbour
@@ -188,9 +190,9 @@ namespace DalneTia
 					int maxId = 0;
 					if (u2v1 > u1v1)
 						maxId = 1;
-					if (u1v2 > u2v1)
+					if (u1v2 > Math.Max(u1v1, u2v1))
 						maxId = 2;
-					if (u2v2 > u1v2)
+					if (u2v2 > Math.Max(Math.Max(u1v1, u2v1), u1v2))
 						maxId = 3;
 					switch (maxId)
 					{
@@ -256,8 +258,8 @@ namespace DalneTia
 				case RtTextureInterPolation_LWL.BILINEAR:
 					dummy1 = u * fWidth;
 					dummy2 = v * fHeight;
-					x1 = (int)dummy1;
-					y1 = (int)dummy2;
+					x1 = (int)Math.Floor(dummy1);
+					y1 = (int)Math.Floor(dummy2);
 					// Für bilinear benötigt
 					dummyx1 = dummy1 - x1;
 					dummyy1 = dummy2 - y1;

@@ -264,8 +264,9 @@ namespace LansaTor {
         float fMaxSceneSize = 500.0f;
 
         /// <summary>
-        /// Returns false when the file is missing, has the wrong extension, cannot be read, or
-        /// fails to parse. With generateAll, the post-processing steps run in a fixed order. Axes
+        /// Returns false when the file is missing, has the wrong extension, cannot be read, fails
+        /// to parse, or, with generateAll, its draw data cannot be built. With generateAll, the
+        /// post-processing steps run in a fixed order. Axes
         /// are swapped first, so the bounds are taken in the final axes. Bounds are needed before
         /// scaling. Scaling must finish before generateDrawData, which copies vertex positions.
         /// generateNormals runs last and rebuilds drawNormals for every mesh, so normals read from
@@ -310,8 +311,10 @@ namespace LansaTor {
                     rotateEntries();
                     calcMinMaxVertex();
                     scaleData();
-                    generateDrawData();
-                    generateNormals();
+                    retVal = generateDrawData();
+                    if (retVal) {
+                        generateNormals();
+                    }
                 }
             }
             return retVal;
@@ -1086,7 +1089,7 @@ namespace LansaTor {
                     m.init();
                     m.Diffuse.init(1.0f, 1.0f, 1.0f);
                     fMatList.Add(m);
-                    mesh.Matref = fMaterialCount - 1;
+                    mesh.Matref = fMatList.Count - 1;
                 }
                 else {
                     // If neither tag is on this line, Matref keeps the value PtMesh_LWL starts

@@ -34,19 +34,26 @@ namespace WELNONOR
                 clear();
                 return false;
             }
-            // Kept false until the model, receiver and pattern table are built; a file that does
-            // not load leaves the last scene in place.
-            IsLoaded = false;
             Calriren.PtProfiler.start("Scene [getMaterials]");
             // Replaces the list made above, so the materials come only from this loader.
             MatList = new ArrayList();
             loader.getMaterials(ref MatList);
 
             Calriren.PtProfiler.stop("Scene [getMaterials]");
-            model = new PtRtModel_LWL();
+            PtRtModel_LWL loaded = new PtRtModel_LWL();
             Calriren.PtProfiler.start("Scene [assignDataFromASE]");
-            model.assignDataFromASE(ref loader, 0);
+            bool assigned = loaded.assignDataFromASE(ref loader, 0);
             Calriren.PtProfiler.stop("Scene [assignDataFromASE]");
+            if (!assigned)
+            {
+                System.Windows.Forms.MessageBox.Show("Error reading ase file [" + filename + "]");
+                clear();
+                return false;
+            }
+            // Kept false until the model, receiver and pattern table are built; a file that does
+            // not load leaves the last scene in place.
+            IsLoaded = false;
+            model = loaded;
             Calriren.PtProfiler.start("Scene [buildModelDL]");
             // Display lists are built here for the file's own length and rebuilt below if the
             // configured length differs.

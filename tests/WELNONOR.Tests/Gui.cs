@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -99,6 +100,26 @@ static class Gui
 		Application.Run(form);
 		Application.Idle -= idle;
 		Stop();
+	}
+
+	/// <summary>
+	/// Closes the next message box from another thread, as a click on OK would.
+	/// </summary>
+	public static void CloseMessageBox()
+	{
+		new Thread(delegate()
+		{
+			for (int i = 0; i < 50; i++)
+			{
+				Thread.Sleep(100);
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+				if (box != null)
+				{
+					box.BeginInvoke(new MethodInvoker(box.Close));
+					return;
+				}
+			}
+		}).Start();
 	}
 
 	public static byte[] Frame(FormMaster form)

@@ -101,5 +101,14 @@ public class SettingsStoreTests
 		PtTimer.calcTiming();
 		Assert.InRange(PtTimer.FrameTime, 0.0, 0.05);
 		Assert.InRange(PtTimer.RunningTime, 0.09, 0.55);
+
+		// With no smoothing every frame gives its own rate.
+		PtTimer.SmoothingTime = 0;
+		for (int i = 0; i < 2; i++)
+		{
+			Thread.Sleep(50);
+			PtTimer.calcTiming();
+		}
+		Assert.InRange(PtTimer.FPS * PtTimer.FrameTime, 0.99, 1.01);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -94,6 +95,46 @@ public class SimulationTests
 			Assert.NotSame(loaded, Scene.model);
 			Assert.True(Scene.IsLoaded);
 			Assert.False(ParticleEngine.getParticle(0).IsUsed);
+		});
+	}
+
+	/// <summary>
+	/// Writes the shipped scene with one text replaced to a file of its own.
+	/// </summary>
+	static string SceneFile(string find, string replace)
+	{
+		string text = File.ReadAllText(Path.Combine(Application.StartupPath, "data", "fibre.ase"));
+		Assert.Contains(find, text);
+		string file = Path.Combine(Path.GetTempPath(), "welnonor-" + Guid.NewGuid().ToString("N") + ".ase");
+		File.WriteAllText(file, text.Replace(find, replace));
+		return file;
+	}
+
+	[Fact]
+	public void SceneFilesOutsideTheMeshLayoutAreRefusedOrGetTheDefaultMaterial()
+	{
+		Gui.Run(form =>
+		{
+			// Two meshes with id 0 leave slot 1 empty: the load fails and the last scene stays.
+			PtRtModel_LWL loaded = Scene.model;
+			Gui.CloseMessageBox();
+			Assert.False(Scene.loadScene(SceneFile("cladding_1_", "cladding_0_")));
+			Assert.Same(loaded, Scene.model);
+			Assert.True(Scene.IsLoaded);
+
+			// UV faces that do not match the faces leave no draw data.
+			LansaTor.PtAseLoader3_LWL loader = new LansaTor.PtAseLoader3_LWL();
+			string uvs = "\t\t*MESH_NUMTVERTEX 1\n\t\t*MESH_TVERTLIST {\n\t\t\t*MESH_TVERT 0\t0.0\t0.0\t0.0\n\t\t}\n"
+				+ "\t\t*MESH_NUMTVFACES 1\n\t\t*MESH_TFACELIST {\n\t\t\t*MESH_TFACE 0\t0\t0\t0\n\t\t}\n\t}\n\t*PROP_MOTIONBLUR";
+			Gui.CloseMessageBox();
+			Assert.False(loader.loadFromFile(SceneFile("\t}\n\t*PROP_MOTIONBLUR", uvs), true, true, true, false, 1.0f));
+
+			// An object with only a wireframe colour gets the white default appended for it.
+			loader = new LansaTor.PtAseLoader3_LWL();
+			Gui.CloseMessageBox();
+			Assert.True(loader.loadFromFile(SceneFile("*MATERIAL_REF 1", "*WIREFRAME_COLOR 0.5 0.5 0.5"), true, true, true, false, 1.0f));
+			Assert.Equal(2, loader.fGlMeshs.Cast<LansaTor.PtMesh_LWL>().Last().Matref);
+			Assert.Equal(new Vertex3f(1, 1, 1), ((PtMaterial)loader.fMatList[2]).Diffuse);
 		});
 	}
 
