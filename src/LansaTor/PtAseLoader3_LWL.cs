@@ -264,13 +264,13 @@ namespace LansaTor {
         float fMaxSceneSize = 500.0f;
 
         /// <summary>
-        /// Returns false when the file is missing, has the wrong extension, cannot be read, fails
-        /// to parse, or, with generateAll, its draw data cannot be built. With generateAll, the
-        /// post-processing steps run in a fixed order. Axes
+        /// Returns false when the file is missing, has the wrong extension, cannot be read, or
+        /// fails to parse. With generateAll, the post-processing steps run in a fixed order. Axes
         /// are swapped first, so the bounds are taken in the final axes. Bounds are needed before
         /// scaling. Scaling must finish before generateDrawData, which copies vertex positions.
         /// generateNormals runs last and rebuilds drawNormals for every mesh, so normals read from
-        /// the file are replaced whenever generateAll is true.
+        /// the file are replaced whenever generateAll is true. Draw data that cannot be built
+        /// (generateDrawData fails) also returns false.
         /// </summary>
         public bool loadFromFile(String filename, bool generateAll, bool forceNormalCalculation, bool enableNormalSmoothingCalc, bool autoScale, float maxSceneSize) {
             PtProfiler.start("ASELoader [LoadFile]");
