@@ -25,7 +25,6 @@ public class SettingsStoreTests
 		Config.emitterMaxParticles = 77;
 		Config.emitterPatternWidth = 9;
 		Config.useMeshOpt = false;
-		Config.showBorders = false;
 		Config.regIniSave();
 
 		Config.lastFile = "";
@@ -34,7 +33,6 @@ public class SettingsStoreTests
 		Config.emitterMaxParticles = 1;
 		Config.emitterPatternWidth = 1;
 		Config.useMeshOpt = true;
-		Config.showBorders = true;
 		Config.regIniRead();
 
 		Assert.Equal("other.ase", Config.lastFile);
@@ -43,7 +41,6 @@ public class SettingsStoreTests
 		Assert.Equal(77, Config.emitterMaxParticles);
 		Assert.Equal(9, Config.emitterPatternWidth);
 		Assert.False(Config.useMeshOpt);
-		Assert.False(Config.showBorders);
 		Assert.False(Config.firstStart);
 	}
 
