@@ -55,7 +55,7 @@ namespace Calriren
             QueryPerformanceCounter(out step);
             // Frame time is the counter ticks since the last frame over ticks per second: 50,000
             // ticks at 1,000,000 per second gives 0.05 s.
-            fFrameTime = (double)(step - fStartTime) / (double)fFrequency;
+            fFrameTime = (double)(step - fStartTime) / fFrequency;
 
             //get the frame end            
             QueryPerformanceCounter(out fStopTime);
@@ -71,7 +71,7 @@ namespace Calriren
             // about 59.8. Frames and time both start again from zero for the next window.
             if (fTickCounter >= fSmoothingTime)
             {
-                fFPS = (float)((double)fInternalFPS / fTickCounter);
+                fFPS = (float)(fInternalFPS / fTickCounter);
                 fInternalFPS = 0;
                 fTickCounter = 0;
                 // For the first two seconds min and max just follow the latest value, so start-up

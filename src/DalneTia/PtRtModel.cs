@@ -771,8 +771,8 @@ namespace Calriren
 			float var_x, var_y;
 			
 			//Calculate the step values. 2PI = 360 degrees
-			float partAngle		= ((float)Math.PI * 2.0f)/(float)parts;
-			float partAngleH	= (float)Math.PI/(float)parts;
+			float partAngle		= ((float)Math.PI * 2.0f)/parts;
+			float partAngleH	= (float)Math.PI/parts;
 			for(int i = 0; i <= parts; i++){
 				for(int j = 0; j <= parts; j++){
 

@@ -274,44 +274,44 @@ namespace WELNONOR
                     initDefaults();
                     return;
                 }
-                lastFile = (string)Microsoft.Win32.Registry.GetValue(key, "LastFile", ("")); ;
-                tmp = (string)Microsoft.Win32.Registry.GetValue(key, "lastPatternFile", ("")); ;
+                lastFile = (string)Microsoft.Win32.Registry.GetValue(key, "LastFile", "");
+                tmp = (string)Microsoft.Win32.Registry.GetValue(key, "lastPatternFile", "");
                 if (System.IO.File.Exists(tmp)) lastPatternFile = tmp;
-                tmp = (string)Microsoft.Win32.Registry.GetValue(key, "lastPresetFile", ("")); ;
+                tmp = (string)Microsoft.Win32.Registry.GetValue(key, "lastPresetFile", "");
                 if (System.IO.File.Exists(tmp)) lastPresetFile = tmp;
-                particleSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "particleSize", (1.0)));
-                showAxis = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showAxis", (false)));
-                showGroundGrid = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showGroundGrid", (true))); ;
-                showBorders = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showBorders", (true)));
-                showSubGridShape = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showSubGridShape", (true)));
-                showHUD = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showHUD", (true)));
-                showClipPlane = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showClipPlane", (true))); ;
-                showModelGrid = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showModelGrid", (true))); ;
-                showLights = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showLights", (false))); ;
-                enableLight0 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight0", (true))); ;
-                enableLight1 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight1", (true))); ;
-                enableLight2 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight2", (true))); ;
-                showBB = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showBB", (false)));
+                particleSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "particleSize", 1.0));
+                showAxis = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showAxis", false));
+                showGroundGrid = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showGroundGrid", true));
+                showBorders = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showBorders", true));
+                showSubGridShape = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showSubGridShape", true));
+                showHUD = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showHUD", true));
+                showClipPlane = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showClipPlane", true));
+                showModelGrid = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showModelGrid", true));
+                showLights = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showLights", false));
+                enableLight0 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight0", true));
+                enableLight1 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight1", true));
+                enableLight2 = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "enableLight2", true));
+                showBB = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showBB", false));
                 // A missing value gives false here, while initDefaults and the initializer use
                 // true.
-                showCore = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showCore", (false)));
-                alphaBlendCladding = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "alphaBlendCladding", (false)));
-                showReceiver = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showReceiver", (true))); ;
-                emitterDepthDraw = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "emitterDepthDraw", (true))); ;
-                useEmitterPatternCalcCos = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "useEmitterPatternCalcCos", (false))); ;
-                useMeshOpt = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "useMeshOpt", (false)));
+                showCore = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showCore", false));
+                alphaBlendCladding = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "alphaBlendCladding", false));
+                showReceiver = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "showReceiver", true));
+                emitterDepthDraw = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "emitterDepthDraw", true));
+                useEmitterPatternCalcCos = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "useEmitterPatternCalcCos", false));
+                useMeshOpt = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "useMeshOpt", false));
                 
 
 
 
-                bgColorR = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorR", (0.254)));
-                bgColorG = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorG", (0.2465)));
-                bgColorB = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorB", (0.356)));
+                bgColorR = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorR", 0.254));
+                bgColorG = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorG", 0.2465));
+                bgColorB = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "bgColorB", 0.356));
                 // The grid fallback of 0.5 differs from the 0.15 / 0.13 / 0.22 used by the
                 // initializers and initDefaults.
-                gridColorR = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorR", (0.5)));
-                gridColorG = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorG", (0.5)));
-                gridColorB = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorB", (0.5)));
+                gridColorR = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorR", 0.5));
+                gridColorG = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorG", 0.5));
+                gridColorB = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "gridColorB", 0.5));
 
                 // Colours come from the registry unchecked, so they are clamped to the 0..1 range
                 // that colour components use. No other setting read here is range-checked.
@@ -324,62 +324,62 @@ namespace WELNONOR
 
 
                 // A missing value falls back to -570, unlike the 10 used by initDefaults.
-                emitterPosX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosX", (-570.0)));
-                emitterPosY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosY", (0.0)));
-                emitterPosZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosZ", (0.0)));
-                receiverPosX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosX", (5000.0)));
-                receiverPosY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosY", (0.0)));
-                receiverPosZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosZ", (0.0)));
-                receiverSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverSize", (100.0)));
+                emitterPosX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosX", -570.0));
+                emitterPosY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosY", 0.0));
+                emitterPosZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPosZ", 0.0));
+                receiverPosX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosX", 5000.0));
+                receiverPosY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosY", 0.0));
+                receiverPosZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverPosZ", 0.0));
+                receiverSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "receiverSize", 100.0));
 
-                camX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camX", (0.0)));
-                camY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camY", (-16.9)));
-                camZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camZ", (430.9)));
-                camPitch = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camPitch", (-24.6)));
-                camYaw = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camYaw", (0.0)));
-                camSpeedMulti = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camSpeedMulti", (2.0)));
+                camX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camX", 0.0));
+                camY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camY", -16.9));
+                camZ = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camZ", 430.9));
+                camPitch = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camPitch", -24.6));
+                camYaw = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camYaw", 0.0));
+                camSpeedMulti = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "camSpeedMulti", 2.0));
 
-                emitterAngleX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterAngleX", (45.0)));
-                emitterAngleY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterAngleY", (45.0)));
-                emitterExp = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterExp", (1.0)));
+                emitterAngleX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterAngleX", 45.0));
+                emitterAngleY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterAngleY", 45.0));
+                emitterExp = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterExp", 1.0));
                 // Pattern sizes are saved as doubles, so they come back as strings like "7".
                 // ToInt32 accepts only integer text, so a fractional value throws.
-                emitterPatternWidth = System.Convert.ToInt32(Microsoft.Win32.Registry.GetValue(key, "emitterPatternWidth", (15)));
-                emitterPatternHeight = System.Convert.ToInt32(Microsoft.Win32.Registry.GetValue(key, "emitterPatternHeight", (15)));
+                emitterPatternWidth = System.Convert.ToInt32(Microsoft.Win32.Registry.GetValue(key, "emitterPatternWidth", 15));
+                emitterPatternHeight = System.Convert.ToInt32(Microsoft.Win32.Registry.GetValue(key, "emitterPatternHeight", 15));
 
 
-                emitterCosCalcAngleX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosCalcAngleX", (90.0)));
-                emitterCosCalcAngleY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosCalcAngleY", (90.0)));
-                emitterCosIntensity = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosIntensity", (1.0)));
-                emitterCosM = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosM", (1.0)));
+                emitterCosCalcAngleX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosCalcAngleX", 90.0));
+                emitterCosCalcAngleY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosCalcAngleY", 90.0));
+                emitterCosIntensity = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosIntensity", 1.0));
+                emitterCosM = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterCosM", 1.0));
 
 
-                emitterParticleSpeed = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleSpeed", (250.0)));
+                emitterParticleSpeed = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleSpeed", 250.0));
 
-                emitterEmittsPerSecond = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmittsPerSecond", (4.0)));
-                emitterParticlesEmitTime = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticlesEmitTime", (6000.0)));
-                emitterParticlesEmitDelay = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticlesEmitDelay", (6000.0)));
-                emitterParticleLifeTime = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleLifeTime", (6000.0)));
+                emitterEmittsPerSecond = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmittsPerSecond", 4.0));
+                emitterParticlesEmitTime = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticlesEmitTime", 6000.0));
+                emitterParticlesEmitDelay = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticlesEmitDelay", 6000.0));
+                emitterParticleLifeTime = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleLifeTime", 6000.0));
 
-                emitterEmissionPlaneHalfSizeX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmissionPlaneHalfSizeX", (10.0)));
-                emitterEmissionPlaneHalfSizeY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmissionPlaneHalfSizeY", (10.0)));
-                emitterSpread = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterSpread", (0.0)));
-                emitterPitch = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPitch", (0.0)));
-                emitterYaw = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterYaw", (0.0)));
-                emitterParticleSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleSize", (20.0)));
+                emitterEmissionPlaneHalfSizeX = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmissionPlaneHalfSizeX", 10.0));
+                emitterEmissionPlaneHalfSizeY = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterEmissionPlaneHalfSizeY", 10.0));
+                emitterSpread = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterSpread", 0.0));
+                emitterPitch = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterPitch", 0.0));
+                emitterYaw = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterYaw", 0.0));
+                emitterParticleSize = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "emitterParticleSize", 20.0));
                 // These ints are stored as DWORD and come back boxed as int, so a direct cast
                 // works; a value stored as a string would make the cast throw.
-                emitterMaxParticles = (int)Microsoft.Win32.Registry.GetValue(key, "emitterMaxParticles", (400));
-                emitterSamplesX = (int)Microsoft.Win32.Registry.GetValue(key, "emitterSamplesX", (1));
-                emitterSamplesY = (int)Microsoft.Win32.Registry.GetValue(key, "emitterSamplesY", (1));
+                emitterMaxParticles = (int)Microsoft.Win32.Registry.GetValue(key, "emitterMaxParticles", 400);
+                emitterSamplesX = (int)Microsoft.Win32.Registry.GetValue(key, "emitterSamplesX", 1);
+                emitterSamplesY = (int)Microsoft.Win32.Registry.GetValue(key, "emitterSamplesY", 1);
 
-                emitterAutoEmitt = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "emitterAutoEmitt", (true))); ;
-                halfSample = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "halfSample", (false))); ;
+                emitterAutoEmitt = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "emitterAutoEmitt", true));
+                halfSample = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "halfSample", false));
 
-                defNAir = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "defNAir", (1.0)));
-                fibreLength = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "fibreLength", (5000.0)));
-                GLFar = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "GLFar", (20000.0)));
-                firstStart = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "firstStart", (true))); ;
+                defNAir = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "defNAir", 1.0));
+                fibreLength = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "fibreLength", 5000.0));
+                GLFar = (float)System.Convert.ToDouble(Microsoft.Win32.Registry.GetValue(key, "GLFar", 20000.0));
+                firstStart = System.Convert.ToBoolean(Microsoft.Win32.Registry.GetValue(key, "firstStart", true));
 
             }
             catch
@@ -484,9 +484,9 @@ namespace WELNONOR
                 Microsoft.Win32.Registry.SetValue(key, "emitterParticleSize", (double)emitterParticleSize);
                 // Kept as int so SetValue stores a DWORD, matching the direct int cast in
                 // regIniRead.
-                Microsoft.Win32.Registry.SetValue(key, "emitterMaxParticles", (int)emitterMaxParticles);
-                Microsoft.Win32.Registry.SetValue(key, "emitterSamplesX", (int)emitterSamplesX);
-                Microsoft.Win32.Registry.SetValue(key, "emitterSamplesY", (int)emitterSamplesY);
+                Microsoft.Win32.Registry.SetValue(key, "emitterMaxParticles", emitterMaxParticles);
+                Microsoft.Win32.Registry.SetValue(key, "emitterSamplesX", emitterSamplesX);
+                Microsoft.Win32.Registry.SetValue(key, "emitterSamplesY", emitterSamplesY);
 
                 Microsoft.Win32.Registry.SetValue(key, "emitterAutoEmitt", emitterAutoEmitt);
                 // useEmitterPatternCalcCos is written here while the emitterCos values are written

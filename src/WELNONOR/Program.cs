@@ -143,7 +143,7 @@ namespace WELNONOR
             pfd.nSize = (short)Marshal.SizeOf(pfd);
             pfd.nVersion = 1;
             pfd.dwFlags = Gdi.PFD_DRAW_TO_WINDOW | Gdi.PFD_SUPPORT_OPENGL | Gdi.PFD_DOUBLEBUFFER;
-            pfd.iPixelType = (byte)Gdi.PFD_TYPE_RGBA;
+            pfd.iPixelType = Gdi.PFD_TYPE_RGBA;
             pfd.cColorBits = (byte)bits;
             pfd.cRedBits = 0;
             pfd.cRedShift = 0;
@@ -161,7 +161,7 @@ namespace WELNONOR
             pfd.cDepthBits = 16;
             pfd.cStencilBits = 0;
             pfd.cAuxBuffers = 0;
-            pfd.iLayerType = (byte)Gdi.PFD_MAIN_PLANE;
+            pfd.iLayerType = Gdi.PFD_MAIN_PLANE;
             pfd.bReserved = 0;
             pfd.dwLayerMask = 0;
             pfd.dwVisibleMask = 0;

@@ -45,15 +45,15 @@ namespace Zenrelia
 
             if (keepAspectRatio)
             {
-                wRatio = (Double)bmp.Width / (Double)newWidth;
-                hRatio = (Double)bmp.Height / (Double)newHeight;
+                wRatio = (Double)bmp.Width / newWidth;
+                hRatio = (Double)bmp.Height / newHeight;
                 // When keeping the aspect ratio, the side with the larger shrink ratio sets the
                 // scale and the other side is truncated. For example, 800x600 into 400x400 gives
                 // wRatio 2.0 and hRatio 1.5, so the result is 400x300.
                 if (wRatio > hRatio)
-                    height = ((Int32)((Double)bmp.Height / wRatio));
+                    height = ((Int32)(bmp.Height / wRatio));
                 else
-                    width = ((Int32)(((Double)bmp.Width / hRatio)));
+                    width = ((Int32)((bmp.Width / hRatio)));
             }
 
             // If the size would not change, the method returns true and orgBmp keeps the same
@@ -117,12 +117,12 @@ namespace Zenrelia
 
             if (keepAspectRatio)
             {
-                wRatio = (Double)bmp.Width / (Double)newWidth;
-                hRatio = (Double)bmp.Height / (Double)newHeight;
+                wRatio = (Double)bmp.Width / newWidth;
+                hRatio = (Double)bmp.Height / newHeight;
                 if (wRatio > hRatio)
-                    height = ((Int32)((Double)bmp.Height / wRatio));
+                    height = ((Int32)(bmp.Height / wRatio));
                 else
-                    width = ((Int32)(((Double)bmp.Width / hRatio)));
+                    width = ((Int32)((bmp.Width / hRatio)));
             }
 
             // If the computed size equals the current size, bmp is left as the same instance and
@@ -221,7 +221,7 @@ namespace Zenrelia
 
                 // This is one loop per pixel. For a 10x10 image, data has 400 bytes, giving 100
                 // loops and a 300-byte result.
-                Int32 loops = (Int32)((Double)data.Length / 4.0);
+                Int32 loops = (Int32)(data.Length / 4.0);
 
                 ar = new Byte[3 * bmp.Width * bmp.Height];
 
@@ -514,7 +514,7 @@ namespace Zenrelia
                     {
                         // Marshal.ReadByte reads at Scan0 plus offset i. The offset i counts
                         // stride bytes, while j counts packed output bytes.
-                        ar[j] = (byte)System.Runtime.InteropServices.Marshal.ReadByte(intPtr, i);
+                        ar[j] = System.Runtime.InteropServices.Marshal.ReadByte(intPtr, i);
 
                         j++;
                         i++;

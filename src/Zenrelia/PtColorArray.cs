@@ -1250,7 +1250,7 @@ namespace Zenrelia
 					bB = PtMath.clampToByte(i - iSL_RGB[0]);
 					// When high equals low (d = 0), the values are only shifted down by low and
 					// not stretched.
-					if (iDRGB[0] > 0) { tVa = (double)bB / (double)iDRGB[0] * iFRGB[0]; }
+					if (iDRGB[0] > 0) { tVa = (double)bB / iDRGB[0] * iFRGB[0]; }
 					else tVa = 0;
 
 					aCorrectB[i] = PtMath.clampToByte(Math.Round(bB + tVa));
@@ -1261,7 +1261,7 @@ namespace Zenrelia
 				for (i = 0; i < 256; i++)
 				{
 					bG = PtMath.clampToByte(i - iSL_RGB[1]);
-					if (iDRGB[1] > 0) tVa = (double)bG / (double)iDRGB[1] * iFRGB[1];
+					if (iDRGB[1] > 0) tVa = (double)bG / iDRGB[1] * iFRGB[1];
 					else tVa = 0;
 
 					aCorrectG[i] = PtMath.clampToByte(Math.Round(bG + tVa));
@@ -1272,7 +1272,7 @@ namespace Zenrelia
 				for (i = 0; i < 256; i++)
 				{
 					bR = PtMath.clampToByte(i - iSL_RGB[2]);
-					if (iDRGB[2] > 0) tVa = (double)bR / (double)iDRGB[2] * iFRGB[2];
+					if (iDRGB[2] > 0) tVa = (double)bR / iDRGB[2] * iFRGB[2];
 					else tVa = 0;
 
 					aCorrectR[i] = PtMath.clampToByte(Math.Round(bR + tVa));
@@ -1297,7 +1297,7 @@ namespace Zenrelia
 				for (i = 0; i < 256; i++)
 				{
 					bR = PtMath.clampToByte(i - iSL);
-					if (iDRGB[0] > 0) tVa = (double)bR / (double)iDRGB[0] * iFRGB[0];
+					if (iDRGB[0] > 0) tVa = (double)bR / iDRGB[0] * iFRGB[0];
 					else tVa = 0;
 
 					aCorrectR[i] = PtMath.clampToByte(Math.Round(bR + tVa));
@@ -1354,8 +1354,8 @@ namespace Zenrelia
 
 			if (keepAspectRatio)
 			{
-				ratX = (double)orgWidth / (double)newWidth;
-				ratY = (double)orgHeight / (double)newHeight;
+				ratX = (double)orgWidth / newWidth;
+				ratY = (double)orgHeight / newHeight;
 
 				// Fits inside the newWidth x newHeight box. The axis with the larger reduction
 				// ratio sets the scale. For example, 400x200 into 100x100 gives ratX 4 and ratY 2,
@@ -1374,8 +1374,8 @@ namespace Zenrelia
 
 				// Source pixels covered by one target pixel. The boxes are built by adding this
 				// step each time, so rounding errors can pile up along a row.
-				double stepX = (double)orgWidth / (double)w;
-				double stepY = (double)orgHeight / (double)h;
+				double stepX = (double)orgWidth / w;
+				double stepY = (double)orgHeight / h;
 
 				double yStart;
 				double yEnd = 0.0;
@@ -1432,9 +1432,9 @@ namespace Zenrelia
 						if (count > 0)
 						{
 							index = 3 * i * w + 3 * j;
-							targetAr[index + 0] = PtMath.clampToByte(Math.Round((double)B / (double)count));
-							targetAr[index + 1] = PtMath.clampToByte(Math.Round((double)G / (double)count));
-							targetAr[index + 2] = PtMath.clampToByte(Math.Round((double)R / (double)count));
+							targetAr[index + 0] = PtMath.clampToByte(Math.Round((double)B / count));
+							targetAr[index + 1] = PtMath.clampToByte(Math.Round((double)G / count));
+							targetAr[index + 2] = PtMath.clampToByte(Math.Round((double)R / count));
 						}
 					}
 				}
