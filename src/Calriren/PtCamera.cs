@@ -117,12 +117,12 @@ namespace Calriren
         /// </summary>
         public static void setCameraMoveAndMatrix()
         {
-            long lastFrameStep;
+            long frequency;
             Int64 currentFrameStep;
             QueryPerformanceCounter(out currentFrameStep);
-            QueryPerformanceFrequency(out lastFrameStep);
+            QueryPerformanceFrequency(out frequency);
             //secondi trascorsi dall'ultimo frame
-            double stepStateTime = (double)(currentFrameStep - fLastTimeStep) / (double)lastFrameStep;
+            double stepStateTime = (double)(currentFrameStep - fLastTimeStep) / frequency;
             // The step is capped at 0.2 seconds so a stall, or the first call while fLastTimeStep
             // is 0, cannot jump the camera.
             if (stepStateTime > 0.2f)
@@ -256,9 +256,9 @@ namespace Calriren
         /// </summary>
         private static void calcMatrix()
         {
-            float[] dummyMatrix1 = new float[16], dummyMatrix2 = new float[16];
-            PtMath3d.matrixRotateX4(ref dummyMatrix1, Zenrelia.PtMath.degToRad(-fPitch));
-            PtMath3d.matrixRotateY4(ref dummyMatrix2, Zenrelia.PtMath.degToRad(-fYaw));
+            float[] pitchMatrix = new float[16], yawMatrix = new float[16];
+            PtMath3d.matrixRotateX4(ref pitchMatrix, Zenrelia.PtMath.degToRad(-fPitch));
+            PtMath3d.matrixRotateY4(ref yawMatrix, Zenrelia.PtMath.degToRad(-fYaw));
 
             PtMath3d.setMatrixIdentity(ref fCamMatrix);
 
@@ -266,8 +266,8 @@ namespace Calriren
             fCamMatrix[13] = -fRotationPoint.y;
             fCamMatrix[14] = -fRotationPoint.z;
 
-            PtMath3d.matrixMult4f(ref fCamMatrix, ref dummyMatrix2);
-            PtMath3d.matrixMult4f(ref fCamMatrix, ref dummyMatrix1);
+            PtMath3d.matrixMult4f(ref fCamMatrix, ref yawMatrix);
+            PtMath3d.matrixMult4f(ref fCamMatrix, ref pitchMatrix);
 
             fCamMatrix[12] -= fPosition.x - fRotationPoint.x;
             fCamMatrix[13] -= fPosition.y - fRotationPoint.y;

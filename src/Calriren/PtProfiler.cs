@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace Calriren
 {
     // Profiler
-    struct ProFileData
+    struct ProfileData
     {
         public string Name;
         public long StartTime;
@@ -57,7 +57,7 @@ namespace Calriren
             int id = -1;
             for (int i = 0; i < fData.Count; i++)
             {
-                if (((ProFileData)fData[i]).Name.Equals(name))
+                if (((ProfileData)fData[i]).Name.Equals(name))
                 {
                     found = true;
                     id = i;
@@ -67,7 +67,7 @@ namespace Calriren
 
             if (!found)
             {
-                ProFileData pf = new ProFileData();
+                ProfileData pf = new ProfileData();
                 pf.Name = name;
                 pf.TimeDifference = 0.0;
                 pf.validTime = false;
@@ -76,8 +76,8 @@ namespace Calriren
                 fData.Add(pf);
                 return;
             }
-            ProFileData pf2;
-            pf2 = (ProFileData)fData[id];
+            ProfileData pf2;
+            pf2 = (ProfileData)fData[id];
             pf2.TimeDifference = 0.0;
             pf2.validTime = false;
             QueryPerformanceCounter(out pf2.StartTime);
@@ -96,7 +96,7 @@ namespace Calriren
             int id = -1;
             for (int i = 0; i < fData.Count; i++)
             {
-                if (((ProFileData)fData[i]).Name.Equals(name))
+                if (((ProfileData)fData[i]).Name.Equals(name))
                 {
                     found = true;
                     id = i;
@@ -110,10 +110,10 @@ namespace Calriren
                 return;
             }
 
-            ProFileData pf;
-            pf = new ProFileData();
-            pf.Name = ((ProFileData)fData[id]).Name;
-            pf.StartTime = ((ProFileData)fData[id]).StartTime;
+            ProfileData pf;
+            pf = new ProfileData();
+            pf.Name = ((ProfileData)fData[id]).Name;
+            pf.StartTime = ((ProfileData)fData[id]).StartTime;
             pf.StopTime = stopTime;
             // Result is in seconds, not milliseconds, e.g. 5,000,000 ticks at 10,000,000 Hz is 0.5
             // sec.
@@ -137,7 +137,7 @@ namespace Calriren
             if (clearAll)
             {
                 flb.Items.Clear();
-                foreach (ProFileData x in fData)
+                foreach (ProfileData x in fData)
                 {
                     if (x.validTime)
                         flb.Items.Add(x.Name + ": " + x.TimeDifference.ToString("0.000") + " sec");
@@ -149,7 +149,7 @@ namespace Calriren
             {
                 if (id == -1)
                     return;
-                ProFileData pf = (ProFileData)fData[id];
+                ProfileData pf = (ProfileData)fData[id];
                 if (pf.validTime)
                     flb.Items.Add(pf.Name + ": " + pf.TimeDifference.ToString("0.000") + " sec");
                 else

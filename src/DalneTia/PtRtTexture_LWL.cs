@@ -108,13 +108,11 @@ namespace DalneTia
 			// Falls BumpMap, Werte normieren
 			if (fIsBumpMap)
 			{
-				float dummy;
 				// Bump maps are mapped from 0..255 to -1..1: 0 gives -1, 255 gives 1, and 128
 				// gives about 0.004.
 				for (int i = 0; i < bgra.Length; i++)
 				{
-					dummy = (float)bgra[i] / 255.0f;
-					fTextureData[i] = (dummy - 0.5f) * 2.0f;
+					fTextureData[i] = (bgra[i] / 255.0f - 0.5f) * 2.0f;
 				}
 			}
 			else  // Normales Bitmap
@@ -122,7 +120,7 @@ namespace DalneTia
 				// Colour maps are mapped from 0..255 to 0..1.
 				for (int i = 0; i < bgra.Length; i++)
 				{
-					fTextureData[i] = (float)bgra[i] / 255.0f;
+					fTextureData[i] = bgra[i] / 255.0f;
 				}
 			}
 			// The bitmap is released only on success.
@@ -163,7 +161,7 @@ namespace DalneTia
 			int arrayPosition = 0;
 			// Nebenrechnungen
 			int x1, y1;
-			float dummy1, dummy2;
+			float texelX, texelY;
 			// Zusätzlich für bilineare Interpolation
 			Vertex3f textureColor01 = new Vertex3f(0, 0, 0);
 			Vertex3f textureColor02 = new Vertex3f(0, 0, 0);
@@ -174,19 +172,19 @@ namespace DalneTia
 			switch (fTextureInterPolation)
 			{
 				case RtTextureInterPolation_LWL.NEAREST:
-					dummy1 = u * fWidth;
-					dummy2 = v * fHeight;
+					texelX = u * fWidth;
+					texelY = v * fHeight;
 					// Rounding down, also for negative coordinates, makes x1 and y1 the texel below
-					// the sample point and dummyx1 and dummyy1 the fractions past it.
-					x1 = (int)Math.Floor(dummy1);
-					y1 = (int)Math.Floor(dummy2);
-					float dummyx1 = dummy1 - x1;
-					float dummyy1 = dummy2 - y1;
+					// the sample point and fractionX and fractionY the fractions past it.
+					x1 = (int)Math.Floor(texelX);
+					y1 = (int)Math.Floor(texelY);
+					float fractionX = texelX - x1;
+					float fractionY = texelY - y1;
 					// check neighbour
-					float u1v1 = (1.0f - dummyx1) * (1.0f - dummyy1);
-					float u2v1 = dummyx1 * (1.0f - dummyy1);
-					float u1v2 = (1.0f - dummyx1) * dummyy1;
-					float u2v2 = dummyx1 * dummyy1;
+					float u1v1 = (1.0f - fractionX) * (1.0f - fractionY);
+					float u2v1 = fractionX * (1.0f - fractionY);
+					float u1v2 = (1.0f - fractionX) * fractionY;
+					float u2v2 = fractionX * fractionY;
 					int maxId = 0;
 					if (u2v1 > u1v1)
 						maxId = 1;
@@ -256,13 +254,13 @@ namespace DalneTia
 					textureColor.x = fTextureData[arrayPosition + 2];
 					break;
 				case RtTextureInterPolation_LWL.BILINEAR:
-					dummy1 = u * fWidth;
-					dummy2 = v * fHeight;
-					x1 = (int)Math.Floor(dummy1);
-					y1 = (int)Math.Floor(dummy2);
+					texelX = u * fWidth;
+					texelY = v * fHeight;
+					x1 = (int)Math.Floor(texelX);
+					y1 = (int)Math.Floor(texelY);
 					// Für bilinear benötigt
-					dummyx1 = dummy1 - x1;
-					dummyy1 = dummy2 - y1;
+					fractionX = texelX - x1;
+					fractionY = texelY - y1;
 					// Corners outside the image keep their zero start value, so samples near the
 					// border blend toward black.
 					if (fTextureMapping == RtTextureMapping_LWL.NOCHANGE)
@@ -440,27 +438,27 @@ namespace DalneTia
 					}
 
 					// This interpolates along x on both rows, then blends the two rows by the y
-					// fraction. For example, corners 0, 1, 0, 1 with dummyx1 = 0.25 give 0.25.
+					// fraction. For example, corners 0, 1, 0, 1 with fractionX = 0.25 give 0.25.
 					textureColor.x = textureColor01.x
-						 + (textureColor02.x - textureColor01.x) * dummyx1
+						 + (textureColor02.x - textureColor01.x) * fractionX
 						 + ((textureColor03.x
-						 + (textureColor04.x - textureColor03.x) * dummyx1)
+						 + (textureColor04.x - textureColor03.x) * fractionX)
 						 - (textureColor01.x
-						 + (textureColor02.x - textureColor01.x) * dummyx1)) * dummyy1;
+						 + (textureColor02.x - textureColor01.x) * fractionX)) * fractionY;
 
 					textureColor.y = textureColor01.y
-						 + (textureColor02.y - textureColor01.y) * dummyx1
+						 + (textureColor02.y - textureColor01.y) * fractionX
 						 + ((textureColor03.y
-						 + (textureColor04.y - textureColor03.y) * dummyx1)
+						 + (textureColor04.y - textureColor03.y) * fractionX)
 						 - (textureColor01.y
-						 + (textureColor02.y - textureColor01.y) * dummyx1)) * dummyy1;
+						 + (textureColor02.y - textureColor01.y) * fractionX)) * fractionY;
 
 					textureColor.z = textureColor01.z
-						 + (textureColor02.z - textureColor01.z) * dummyx1
+						 + (textureColor02.z - textureColor01.z) * fractionX
 						 + ((textureColor03.z
-						 + (textureColor04.z - textureColor03.z) * dummyx1)
+						 + (textureColor04.z - textureColor03.z) * fractionX)
 						 - (textureColor01.z
-						 + (textureColor02.z - textureColor01.z) * dummyx1)) * dummyy1;
+						 + (textureColor02.z - textureColor01.z) * fractionX)) * fractionY;
 					break;
 			}
 			return textureColor;
@@ -510,15 +508,15 @@ namespace DalneTia
 			int nofPixels = ar.Length / bytesPerColor;
 			for (int i = 0; i < nofPixels; i++)
 			{
-				fTextureData[4 * i + 0] = (float)(ar[bytesPerColor * i + 0]) / 255.0f;
-				fTextureData[4 * i + 1] = (float)(ar[bytesPerColor * i + 1]) / 255.0f;
-				fTextureData[4 * i + 2] = (float)(ar[bytesPerColor * i + 2]) / 255.0f;
+				fTextureData[4 * i + 0] = ar[bytesPerColor * i + 0] / 255.0f;
+				fTextureData[4 * i + 1] = ar[bytesPerColor * i + 1] / 255.0f;
+				fTextureData[4 * i + 2] = ar[bytesPerColor * i + 2] / 255.0f;
 				fTextureData[4 * i + 3] = 1.0f;
 			}
 		}
 
 		// Getter/Setter
-		public int PixelCount { get { return (int)(fTextureData.Length / 4); } }
+		public int PixelCount { get { return fTextureData.Length / 4; } }
 		public int Width { get { return fWidth; } }
 		public int Height { get { return fHeight; } }
 		#endregion

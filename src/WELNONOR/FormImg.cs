@@ -39,12 +39,12 @@ namespace WELNONOR
 			return bmp;
 		}
 
-		public PictureBox getPB1()
+		public PictureBox getPictureBoxEmitter()
 		{
 			return pictureBoxEmitter;
 		}
 
-		public PictureBox getPB2()
+		public PictureBox getPictureBoxReceiver()
 		{
 			return pictureBoxReceiver;
 		}

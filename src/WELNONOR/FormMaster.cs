@@ -33,8 +33,8 @@ namespace WELNONOR
 		public FormSettings formSettings;
 		public FormImg formImg;
 
-		private PictureBox pb1;
-		private PictureBox pb2;
+		private PictureBox pictureBoxEmitter;
+		private PictureBox pictureBoxReceiver;
 		private Label labelEmitter;
 		private Label labelReceiver;
 
@@ -104,8 +104,8 @@ namespace WELNONOR
 			Config.regIniRead();
 
 			formImg = new FormImg(this);
-			pb1 = formImg.getPB1();
-			pb2 = formImg.getPB2();
+			pictureBoxEmitter = formImg.getPictureBoxEmitter();
+			pictureBoxReceiver = formImg.getPictureBoxReceiver();
 			labelEmitter = formImg.getLabelEmitter();
 			labelReceiver = formImg.getLabelReceiver();
 			// Normal priority while the window is focused; Form_Deactivate lowers it to
@@ -135,7 +135,7 @@ namespace WELNONOR
 			{
 				return false;
 			}
-			if (!ParticleEngine.initialize(ref pb1,ref pb2,ref labelEmitter,ref labelReceiver))
+			if (!ParticleEngine.initialize(ref pictureBoxEmitter,ref pictureBoxReceiver,ref labelEmitter,ref labelReceiver))
 			{
 				return false;
 			}
@@ -236,7 +236,7 @@ namespace WELNONOR
 			{
 				fAseFiles.Add(file.FullName);
 			}
-			ToolStripMenuItem[] temp = new ToolStripMenuItem[fAseFiles.Count];
+			ToolStripMenuItem[] sceneItems = new ToolStripMenuItem[fAseFiles.Count];
 			// Built from the data folder root plus the bare file name, so a remembered scene found
 			// in a subfolder is only loaded if a file of the same name also sits directly in the
 			// root.
@@ -245,11 +245,11 @@ namespace WELNONOR
 
 			for (int i=0;i<fAseFiles.Count;i++)
 			{
-				temp[i] = new ToolStripMenuItem();
-				temp[i].Name = "scene_"+i.ToString();
-				temp[i].Text = Path.GetFileName((string)fAseFiles[i]);
-				temp[i].CheckState = CheckState.Unchecked;
-				temp[i].Click += new EventHandler(toolStripAseClick);
+				sceneItems[i] = new ToolStripMenuItem();
+				sceneItems[i].Name = "scene_"+i.ToString();
+				sceneItems[i].Text = Path.GetFileName((string)fAseFiles[i]);
+				sceneItems[i].CheckState = CheckState.Unchecked;
+				sceneItems[i].Click += new EventHandler(toolStripAseClick);
 				string file = Path.GetFileName((string)fAseFiles[i]);
 				string path = dir+file;
 				// With no remembered scene, each root-level file that exists is loaded in turn and
@@ -260,7 +260,7 @@ namespace WELNONOR
 					{
 						Config.lastFile = file;
 						loadScene(path);
-						temp[i].CheckState=CheckState.Checked;
+						sceneItems[i].CheckState=CheckState.Checked;
 						lastFileFound = true;
 					}
 				}
@@ -273,16 +273,16 @@ namespace WELNONOR
 							if (File.Exists(path))
 							{
 								loadScene(lastFilePath);
-								temp[i].CheckState=CheckState.Checked;
+								sceneItems[i].CheckState=CheckState.Checked;
 								lastFileFound = true;
 							}
 						}
 					}
 				}
 			}
-			// temp is never null here; with no .ase files it is an empty array and the Scene menu
+			// sceneItems is never null here; with no .ase files it is an empty array and the Scene menu
 			// stays empty.
-			if (temp!=null) sceneToolStripMenuItem.DropDownItems.AddRange(temp);
+			if (sceneItems!=null) sceneToolStripMenuItem.DropDownItems.AddRange(sceneItems);
 		}
 
 		private void toolStripAseClick(object sender, System.EventArgs e)

@@ -526,7 +526,7 @@ namespace WELNONOR
 			{
 				// Setting the accumulator to the full interval makes emission happen on this same
 				// frame.
-				fCurrentEmitTime = fCurrentEmitTime = timeForEmission; //emitt particles nomatter what
+				fCurrentEmitTime = timeForEmission; //emitt particles nomatter what
 				fPTime = 0;
 				fIsEmittTime = true;
 			}
@@ -645,12 +645,10 @@ namespace WELNONOR
 			if(fMeasurePulseTransmitter.Count == 0)
 				return;
 
-			float maxValue = 0.0f;
+			float maxValue = fMeasurePulseMaxIntensity;
 
 			int topSpace = 10;
 			int heightSpace = 5;
-			
-			maxValue = fMeasurePulseMaxIntensity;		
 			
 			if(maxValue == 0.0f)
 				return;
@@ -671,7 +669,7 @@ namespace WELNONOR
 
 			// When there is only one pulse, measurementStep is 0 and xStep becomes infinite. That
 			// case is drawn separately and never uses xStep.
-			float xStep = ((float)fPbEmitter.Image.Width-2*topSpace)/(float)(measurementStep);
+			float xStep = ((float)fPbEmitter.Image.Width-2*topSpace)/measurementStep;
 			
 			Graphics g = Graphics.FromImage(fPbEmitter.Image);
 			g.Clear(Color.White);
@@ -732,13 +730,11 @@ namespace WELNONOR
 			if(fMeasurePulseReceiver.Count < 2)
 				return;
 
-			float pulseWidth = 0.0f;
+			float pulseWidth;
 			long startTime = ((EmitterPulseParams)fMeasurePulseReceiver[0]).TimeStamp;
 			float buffer = 0.0f;
 			
-			float pulseMaxIntensity = 0.0f;
-
-			pulseMaxIntensity = fMeasurePulseMaxIntensity;		
+			float pulseMaxIntensity = fMeasurePulseMaxIntensity;
 			
 			// Both graphs share the largest transmitted pulse intensity as their scale, so
 			// received bars can be compared directly with sent ones.
@@ -751,15 +747,12 @@ namespace WELNONOR
 			float yStep = ((float)fPbReceiver.Image.Height-2*heightSpace)/pulseMaxIntensity;	
 			// The time axis covers 1.5 times the emission window.
 			float measureWidth = 1.5f * fEmitter.ParticlesEmitTime;
-			float xStep = ((float)fPbReceiver.Image.Width-2*topSpace)/(float)(measureWidth);	
+			float xStep = ((float)fPbReceiver.Image.Width-2*topSpace)/measureWidth;	
 
 			float examPulseWidth = 1.0f/(fPbReceiver.Image.Width-2*topSpace);
 			
 			Graphics g = Graphics.FromImage(fPbReceiver.Image);
 			g.Clear(Color.White);
-
-			startTime = ((EmitterPulseParams)fMeasurePulseReceiver[0]).TimeStamp;
-			buffer = 0.0f;
 
 			for(int meas = 0;meas < fMeasurePulseReceiver.Count;meas++)
 			{
@@ -801,22 +794,21 @@ namespace WELNONOR
 			
 			//draw the last pulse			
 
-			float diffTime1;
+			float lastDiffTime;
 					
-			diffTime1 = startTime - ((EmitterPulseParams)fMeasurePulseReceiver[0]).TimeStamp;
-			diffTime1 /= PtTimer.Frequency;
+			lastDiffTime = startTime - ((EmitterPulseParams)fMeasurePulseReceiver[0]).TimeStamp;
+			lastDiffTime /= PtTimer.Frequency;
 
-			int x2,y2,intensityY1;
+			int lastX,lastIntensityY;
 
-			x2 = topSpace + (int)Math.Round((diffTime1*xStep));
+			lastX = topSpace + (int)Math.Round((lastDiffTime*xStep));
 
-			int y11 = fPbReceiver.Image.Height - heightSpace;
+			int lastY = fPbReceiver.Image.Height - heightSpace;
 			
-			int x11 = x2;
-			intensityY1 = (int)Math.Round(buffer*yStep);
-			int y111 = fPbReceiver.Image.Height - heightSpace - intensityY1;
+			lastIntensityY = (int)Math.Round(buffer*yStep);
+			int lastY1 = fPbReceiver.Image.Height - heightSpace - lastIntensityY;
 
-			g.DrawLine(Pens.Red,x2,y11,x11,y111);
+			g.DrawLine(Pens.Red,lastX,lastY,lastX,lastY1);
 
 
 			g.Dispose();
@@ -1105,10 +1097,8 @@ namespace WELNONOR
 
 //***************** get refractive index of medium
 
-				float n1 = Config.defNAir;
-				float n2 = Config.defNAir;
-
-				n1 = resTriangle.refractiveIndex;
+				float n1 = resTriangle.refractiveIndex;
+				float n2;
 
 				// Meshes are assumed to be ordered from the inside out, so the medium beyond a
 				// boundary is the mesh with the next index. Past the last mesh the default air
@@ -1127,12 +1117,11 @@ namespace WELNONOR
 				float angleAlpha;
 				bool totalLightRefection = false;
 
-				float cosAngle = 0.0f;
-				float refractionAngle = cosAngle;
-				float incendentAngle = cosAngle;
-				float emergenceAngle = cosAngle;
+				float refractionAngle;
+				float incendentAngle;
+				float emergenceAngle;
 
-				cosAngle = ray.Direction.dotProduct(normal);
+				float cosAngle = ray.Direction.dotProduct(normal);
 				// Angle between the travel direction and the surface normal, in radians. For a
 				// unit direction and a unit normal, a cosine of 0.5 gives about 1.047 rad (60
 				// degrees).
@@ -1396,7 +1385,7 @@ namespace WELNONOR
 
 			// Rotates the quad from the XZ plane into the emitter plane, matching the yaw and
 			// pitch used for the ray start points.
-			Gl.glRotatef((float)fEmitter.Yaw+90.0f,0,1,0);
+			Gl.glRotatef(fEmitter.Yaw+90.0f,0,1,0);
 			Gl.glRotatef((float)-fEmitter.Pitch-90.0f,1,0,0);
 
 			Gl.glBegin(Gl.GL_QUADS);
@@ -1461,9 +1450,9 @@ namespace WELNONOR
 			float maxR;
 			
 			if(u > v)
-				maxR = (float)(u/2.0f);
+				maxR = u/2.0f;
 			else
-				maxR = (float)(v/2.0f);
+				maxR = v/2.0f;
 
 			int xC = u/2; //center
 			int yC = v/2; //center
@@ -1502,8 +1491,8 @@ namespace WELNONOR
 
 			for(int i=0;i<ar.Length;i+=3)
 			{
-				if((float)ar[i] > maxV)
-					maxV = (float)ar[i];
+				if(ar[i] > maxV)
+					maxV = ar[i];
 			}
 
 			float stretch = 1.0f;
@@ -1517,7 +1506,7 @@ namespace WELNONOR
 
 			for(int i=0;i<ar.Length;i+=3)
 			{
-				rr = (float)ar[i] * stretch;
+				rr = ar[i] * stretch;
 
 				ar[i] = PtMath.clampToByte(Math.Round(rr));
 				ar[i+1] = ar[i+2] = ar[i];
@@ -1555,8 +1544,8 @@ namespace WELNONOR
 				{
 					// centerX or centerY is 0 when that size is 1, which would divide by zero;
 					// only the 1x1 case returns early.
-					angleX = (float)i/(float)centerX;
-					angleY = (float)j/(float)centerY;
+					angleX = (float)i/centerX;
+					angleY = (float)j/centerY;
 
 					angleX = m*angleX*xCalcAngle;
 					angleY= m*angleY*yCalcAngle;

@@ -198,7 +198,7 @@ public class SettingsWindowTests
 			}
 			Assert.Matches("^TimeDiff: [0-9]+ ms$", emitterLabel.Text);
 			Assert.Matches("^TimeDiff: [0-9]+ ms$", receiverLabel.Text);
-			foreach (PictureBox box in new PictureBox[] { form.formImg.getPB1(), form.formImg.getPB2() })
+			foreach (PictureBox box in new PictureBox[] { form.formImg.getPictureBoxEmitter(), form.formImg.getPictureBoxReceiver() })
 			{
 				Bitmap graph = (Bitmap)box.Image;
 				Assert.Contains(Enumerable.Range(0, graph.Width * graph.Height), i => graph.GetPixel(i % graph.Width, i / graph.Width).ToArgb() == Color.Red.ToArgb());
