@@ -119,7 +119,6 @@ namespace WELNONOR
 
 			// init your stuff here
 			Pt3dObjects.createGrid(10000.0f, 10000.0f, 500.0f, out fGroundGridDL);
-			// The sphere display list is made here, but free() only deletes the ground grid list.
 			Pt3dObjects.buildSphereDL(2,32, out fSphereDL);
 			PtCamera.positionCamera(-164f, -66f, 1074.0f,
 				-24.0f, -36.0f);
@@ -199,8 +198,6 @@ namespace WELNONOR
 					float pitch = PtCamera.getPitch();
 					float yaw = PtCamera.getYaw();
 					PtCamera.setRotationPoint(particlepos);
-					// The pitch and yaw arguments are passed here in the opposite order to the
-					// positionCamera call in init, which puts pitch last.
 					PtCamera.positionCamera(particlepos.x, campos.y, campos.z, pitch, yaw);
 				}
 			}
