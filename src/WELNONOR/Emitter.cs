@@ -88,13 +88,13 @@ namespace WELNONOR
         /// </summary>
         public object Clone()
         {
-            System.IO.MemoryStream PipeMeS = new System.IO.MemoryStream();
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            bFormatter.Serialize(PipeMeS, this);
-            PipeMeS.Position = 0;
-            Object PipeIO = bFormatter.Deserialize(PipeMeS);
-            PipeMeS.Close();
-            return PipeIO;
+            bFormatter.Serialize(stream, this);
+            stream.Position = 0;
+            Object copy = bFormatter.Deserialize(stream);
+            stream.Close();
+            return copy;
         }
 
 
