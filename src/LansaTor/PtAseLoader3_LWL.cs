@@ -304,8 +304,7 @@ namespace LansaTor {
             }
             PtProfiler.stop("ASELoader [LoadFile]");
 
-            bool retVal = true;
-            retVal = parseFile();
+            bool retVal = parseFile();
             if (retVal) {
                 if (generateAll) {
                     rotateEntries();

@@ -231,7 +231,7 @@ namespace Zenrelia
             // -2 + 0.3 and the result is -2.
             int below = (int)Math.Floor(val);
             if (val - below >= 0.5f)
-                return ((float)(below + 1.0f) * roundToRange);
+                return ((below + 1.0f) * roundToRange);
             return (below * roundToRange);
         }
 
@@ -306,7 +306,7 @@ namespace Zenrelia
                 x = fAutoRand.NextDouble();
             }
             // Maps NextDouble's [0,1) to [-maxVal, maxVal): 0.25 with maxVal 4 gives -4 + 2 = -2.
-            return (-(float)maxVal + ((float)x) * 2.0f * maxVal);
+            return (-maxVal + ((float)x) * 2.0f * maxVal);
         }
     }
 
