@@ -201,7 +201,7 @@ namespace DalneTia
         /// </summary>
         private void preCalc()
         {
-            Vertex3f u, v, w;
+            Vertex3f u, v;
             u = new Vertex3f(fV2.x - fV1.x, fV2.y - fV1.y, fV2.z - fV1.z);
             v = new Vertex3f(fV3.x - fV1.x, fV3.y - fV1.y, fV3.z - fV1.z);
 
