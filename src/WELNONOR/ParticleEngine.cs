@@ -1386,7 +1386,7 @@ namespace WELNONOR
 			// Rotates the quad from the XZ plane into the emitter plane, matching the yaw and
 			// pitch used for the ray start points.
 			Gl.glRotatef(fEmitter.Yaw+90.0f,0,1,0);
-			Gl.glRotatef((float)-fEmitter.Pitch-90.0f,1,0,0);
+			Gl.glRotatef(-fEmitter.Pitch-90.0f,1,0,0);
 
 			Gl.glBegin(Gl.GL_QUADS);
 				
